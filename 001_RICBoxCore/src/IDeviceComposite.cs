@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace RICBox.Core;
+
+/// <summary>
+/// Devices keyed by device id.
+/// </summary>
+public interface IDeviceComposite
+{
+    Dictionary<string, IDevice> Devices { get; }
+}

@@ -1,0 +1,93 @@
+using JaldeVia.Core.Util;
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Numerics;
+using System.Windows.Data;
+
+namespace RICBox.UI.WPF.Core.Converters
+{
+    public class NumberToHexString : IValueConverter
+    {
+        /// <summary>
+        /// Formats int, long, ulong and BigInteger as hex with an even digit count of at least 2,
+        /// e.g. 0xABC (3 digits) becomes 0x0ABC.
+        /// </summary>
+        private static string ConvertToHexString<T>(T value)
+        {
+            if ((new Type[] { typeof(int), typeof(long), typeof(ulong), typeof(BigInteger) }).Contains(typeof(T)))
+            {
+                //NOTE: does not match ST so keep to 2 digits
+                var numDigits = System.Math.Max(2, JaldeVia.Core.Util.Math.NumberOfHexDigits((double)(ulong)System.Convert.ChangeType(value, typeof(ulong))));
+
+                //Force min 2 digits to match ST with the exception of large numbers
+                if (numDigits % 2 != 0)
+                {
+                    numDigits++;
+                }
+
+                return string.Format($"0x{{0:X{numDigits}}}", value);
+            }
+
+            return (value?.ToString())!;
+        }
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            switch (value)
+            {
+                case int t:
+                    return ConvertToHexString(t);
+                case long t:
+                    return ConvertToHexString(t);
+                case ulong t:
+                    return ConvertToHexString(t);
+                case BigInteger t:
+                    return ConvertToHexString(t);
+                case string s:
+                    return HandleString(s);
+                default:
+                    // A null value throws here.
+                    return value.ToString();
+            }
+
+            string HandleString(string s)
+            {
+                // Numeric strings are parsed as int first, then long; anything else is shown
+                // unchanged.
+                if (int.TryParse(s, out int i))
+                {
+                    return ConvertToHexString(i);
+                }
+                else if (long.TryParse(s, out long l))
+                {
+                    return ConvertToHexString(l);
+                }
+
+                return s;
+            }
+        }
+
+        /// <summary>
+        /// Parses decimal text only, so a hex string such as "0x1F" fails and the value is returned
+        /// unchanged.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (targetType == typeof(int) && int.TryParse(value.ToString(), out int v1))
+            {
+                return v1;
+            }
+            else if (targetType == typeof(long) && long.TryParse(value.ToString(), out long v2))
+            {
+                return v2;
+            }
+            else if (targetType == typeof(ulong) && ulong.TryParse(value.ToString(), out ulong v3))
+            {
+                return v3;
+            }
+
+            return value;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Rbpac.Packaging;
+using RICBox.Updater.Common.Database.Entities;
+
+namespace RICBox.Updater.Common.Services;
+
+public interface IPackageService
+{
+    /// <summary> Read package from path and add to database queue </summary>
+    Task<Package> QueuePackageAsync(string rbpkgPath);
+
+    /// <summary> Queued -> Pending </summary>
+    void CompleteInstall(string id, Architecture architecture);
+    
+    /// <summary> Pending -> Installed </summary>
+    void FinalizeInstall(string id, Architecture architecture);
+    
+    /// <summary> * -> Error </summary>
+    void SetError(string id, Architecture architecture, string errorMessage, int exitCode);
+    
+    /// <summary> Get all queued packages </summary>
+    IEnumerable<Package> QueuedPackages { get; }
+    
+    /// <summary> Get all pending packages </summary>
+    IEnumerable<Package> PendingPackages { get; }
+    
+    /// <summary> Get all installed packages </summary>
+    IEnumerable<Package> InstalledPackages { get; }
+    
+    /// <summary> Get all packages that encountered an error state </summary>
+    IEnumerable<Package> ErrorPackages { get; }
+    
+    /// <summary> Remove all error packages from database </summary>
+    int PurgeErrorPackages();
+}
