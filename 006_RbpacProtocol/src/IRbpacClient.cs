@@ -18,20 +18,20 @@ public interface IRbpacClient
     /// <summary>
     /// The long value is the Content-Length, or 0 when the server omits it.
     /// </summary>
-    Task<(Stream, long)> DownloadPackageWithLengthAsync(string id, SemVersion version, Architecture architecture, CancellationToken token = default);
-    Task<(Stream, long)> DownloadPackageWithLengthAsync(string id, string version, Architecture architecture, CancellationToken token = default);
+    Task<(Stream Stream, long Length)> DownloadPackageWithLengthAsync(string id, SemVersion version, Architecture architecture, CancellationToken token = default);
+    Task<(Stream Stream, long Length)> DownloadPackageWithLengthAsync(string id, string version, Architecture architecture, CancellationToken token = default);
 
     Task<Stream> DownloadPackageAsync(string id, SemVersion version, Architecture architecture, CancellationToken token = default);
     Task<Stream> DownloadPackageAsync(string id, string version, Architecture architecture, CancellationToken token = default);
 
-    Task<(Stream, long)> DownloadRbspecWithLengthAsync(string id, SemVersion version, Architecture architecture, CancellationToken token = default);
-    Task<(Stream, long)> DownloadRbspecWithLengthAsync(string id, string version, Architecture architecture, CancellationToken token = default);
+    Task<(Stream Stream, long Length)> DownloadRbspecWithLengthAsync(string id, SemVersion version, Architecture architecture, CancellationToken token = default);
+    Task<(Stream Stream, long Length)> DownloadRbspecWithLengthAsync(string id, string version, Architecture architecture, CancellationToken token = default);
 
     Task<Stream> DownloadRbspecAsync(string id, SemVersion version, Architecture architecture, CancellationToken token = default);
     Task<Stream> DownloadRbspecAsync(string id, string version, Architecture architecture, CancellationToken token = default);
 
-    Task<(Stream, long)> DownloadReadmeWithLengthAsync(string id, SemVersion version, Architecture architecture, CancellationToken token = default);
-    Task<(Stream, long)> DownloadReadmeWithLengthAsync(string id, string version, Architecture architecture, CancellationToken token = default);
+    Task<(Stream Stream, long Length)> DownloadReadmeWithLengthAsync(string id, SemVersion version, Architecture architecture, CancellationToken token = default);
+    Task<(Stream Stream, long Length)> DownloadReadmeWithLengthAsync(string id, string version, Architecture architecture, CancellationToken token = default);
 
     Task<Stream> DownloadReadmeAsync(string id, SemVersion version, Architecture architecture, CancellationToken token = default);
     Task<Stream> DownloadReadmeAsync(string id, string version, Architecture architecture, CancellationToken token = default);

@@ -25,6 +25,7 @@ internal class RbpacHttpClient
         _httpClient = httpClient ?? throw new ArgumentNullException(nameof(httpClient));
         _logger = logger ?? throw new ArgumentNullException(nameof(logger));
         _serializer = new JsonSerializer();
+        _serializer.Converters.Add(new Rbpac.Packaging.Converters.SemVersionConverter());
     }
 
     /// <summary>
@@ -76,8 +77,8 @@ internal class RbpacHttpClient
 
             using var sr = new StreamReader(responseStream);
             using var reader = new JsonTextReader(sr);
-            // JSON bodies are read with Newtonsoft.Json, while the model attributes come from
-            // System.Text.Json.
+            // JSON bodies are read with Newtonsoft.Json; SemVersion values go through the
+            // Newtonsoft converter added in the constructor, not the models' System.Text.Json attributes.
             T? data = _serializer.Deserialize<T>(reader);
             if (data is null)
             {
