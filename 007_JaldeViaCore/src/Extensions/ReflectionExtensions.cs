@@ -31,7 +31,7 @@ namespace JaldeVia.Core.Extensions
             return Delegate.CreateDelegate(getType(types.ToArray()), target, methodInfo.Name);
         }
 
-        public static MethodInfo GetMethodInfo<T>(Expression<Action<T>> expression)
+        public static MethodInfo GetMethodInfo<T>(this Expression<Action<T>> expression)
         {
             if (expression.Body is not MethodCallExpression outermostExpression)
             {

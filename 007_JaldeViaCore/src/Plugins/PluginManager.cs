@@ -22,7 +22,7 @@ namespace JaldeVia.Core.Plugins
     /// </summary>
     private string? GetOverriddenPyenv()
     {
-      var pyenv = Environment.GetEnvironmentVariable(Python.RICBoxPython.RICBOX_PYENV);
+      var pyenv = System.Environment.GetEnvironmentVariable(Python.RICBoxPython.RICBOX_PYENV);
       if (!string.IsNullOrWhiteSpace(pyenv))
         return pyenv;
       var dict = Util.CommandLine.GetParsedCommandLineArgs();

@@ -7,7 +7,7 @@ namespace JaldeVia.Core.Util
 {
     public static class Tarball
     {
-        public static void ExtractTarGz(string filename, string outputDir)
+        public static void ExtractTarGz(this string filename, string outputDir)
         {
             // FileMode.Open requires the file to exist; the streams are disposed in reverse order
             // when the method returns.
