@@ -1,0 +1,1 @@
+"""Stand-in for ixtenor.util: helpers shared by the framework."""
