@@ -89,6 +89,7 @@ namespace JaldeVia.Core.Plugins
       var key = new DiagramKey(config, diagramName);
       var assemblyDir = _fileSystem.Path.GetDirectoryName(_assembly.Location);
       var dir = _fileSystem.Path.Combine(assemblyDir, diagramFolderName);
+      var separator = _fileSystem.Path.DirectorySeparatorChar;
       // Searches every subfolder under the folder next to the assembly; a missing folder makes
       // EnumerateFiles throw.
       var allDiagramFilenames = _fileSystem.Directory
@@ -97,23 +98,23 @@ namespace JaldeVia.Core.Plugins
       // With neither part nor revision known, only the plain or "+any+any" file is accepted.
       if (key.PartNumber == "any" && key.HardwareRevision == "any")
       {
-        // Matching uses a backslash before the name, so paths with forward slashes never match.
+        // Matching uses the directory separator before the name, so only whole file names match.
         filename = allDiagramFilenames
-            .FirstOrDefault(n => n.EndsWith(@"\" + diagramName + ".xml")
-            || n.EndsWith(@"\" + diagramName + "+any+any.xml"));
+            .FirstOrDefault(n => n.EndsWith(separator + diagramName + ".xml")
+            || n.EndsWith(separator + diagramName + "+any+any.xml"));
       }
       else
       {
-        filename = allDiagramFilenames.FirstOrDefault(n => n.EndsWith(@"\" + key.EmbeddedFilename)); // most specific
+        filename = allDiagramFilenames.FirstOrDefault(n => n.EndsWith(separator + key.EmbeddedFilename)); // most specific
         if (string.IsNullOrWhiteSpace(filename)) // less specific
         {
           // Falls back to any revision of the same part number.
-          filename = allDiagramFilenames.FirstOrDefault(n => n.EndsWith($@"\{key.DiagramName}+{key.PartNumber}+any.xml"));
+          filename = allDiagramFilenames.FirstOrDefault(n => n.EndsWith($"{separator}{key.DiagramName}+{key.PartNumber}+any.xml"));
           if (string.IsNullOrWhiteSpace(filename)) // least specific
           {
             // Last falls back to the generic diagram, whatever the part number and revision.
-            filename = allDiagramFilenames.FirstOrDefault(n => n.EndsWith(@"\" + diagramName + ".xml")
-                || n.EndsWith(@"\" + diagramName + "+any+any.xml"));
+            filename = allDiagramFilenames.FirstOrDefault(n => n.EndsWith(separator + diagramName + ".xml")
+                || n.EndsWith(separator + diagramName + "+any+any.xml"));
           }
         }
       }
