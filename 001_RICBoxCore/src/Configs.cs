@@ -115,6 +115,11 @@ namespace RICBox.Core
             return false;
         }
 
+        public IConfig? FindConfig(string id)
+        {
+            return _configs.FirstOrDefault(x => x.Id == id);
+        }
+
         #region IEnumerable
 
         public IEnumerator<IConfig> GetEnumerator()
@@ -161,7 +166,7 @@ namespace RICBox.Core
 
             Invoke(() =>
             {
-                collectionAction = pyArgs[0].As<CollectionChangedAction>();
+                collectionAction = (CollectionChangedAction)pyArgs[0].As<int>();
                 if (collectionAction == CollectionChangedAction.Add)
                 {
                     newItem = new Config(pyArgs[2]);

@@ -11,7 +11,7 @@ namespace RICBox.Core
     [DebuggerDisplay("Configuration View Indexed Group ({Name})")]
     public class ConfigurationViewIndexedFieldGroup : PythonObjectContainer, IConfigurationViewIndexedFieldGroup
     {
-        public IDictionary<int, IList<string>> DataFields { get; } = new Dictionary<int, IList<string>>();
+        public Dictionary<int, List<string>> DataFields { get; } = new Dictionary<int, List<string>>();
 
         public ConfigurationViewIndexedFieldGroup(PyObject pythonObject) : base(pythonObject)
         {

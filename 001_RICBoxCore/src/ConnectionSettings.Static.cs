@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Python.Runtime;
 
 namespace RICBox.Core
 {
@@ -114,6 +115,12 @@ namespace RICBox.Core
 
             return connectionSettings;
         }
+
+        /// <summary>
+        /// Reads the Python dict form described by <see cref="Converters.PythonSettingsConverter"/>;
+        /// null as for the other overload.
+        /// </summary>
+        public static IConnectionSettings? New(PyObject pySettings) => Converters.PythonSettingsConverter.FromPython(pySettings);
 
         #region Values
         /// <summary>

@@ -33,9 +33,12 @@ namespace RICBox.Core
                 // IsDirty is cached instead of being read live; OnPropertyChanged is what keeps
                 // this copy up to date with Python.
                 IsDirty = PythonObject.GetAttrAsTAndDispose<bool>("is_dirty");
+                // Only fields of a device with an id carry "device_id"; DeviceId stays null otherwise.
+                if (PythonObject.HasAttr("device_id"))
+                    DeviceId = PythonObject.GetAttrAsTAndDispose<string>("device_id");
                 using (var definition = PythonObject.GetAttr("definition"))
                 {
-                    DataType = definition.GetAttrAsTAndDispose<DataFieldValueType>("data_type");
+                    DataType = (DataFieldValueType)definition.GetAttrAsTAndDispose<int>("data_type");
                     IsReserved = definition.GetAttrAsTAndDispose<bool>("reserved");
                     // Older definitions may not have "calculated_property"; when it is absent
                     // IsCalculatedProperty stays false.
@@ -222,6 +225,9 @@ namespace RICBox.Core
         #region Public Members
 
         /// <inheritdoc/>
+        public string DeviceId { get; private set; }
+
+        /// <inheritdoc/>
         public string CanonicalName { get; private set; }
 
         /// <inheritdoc/>
@@ -255,6 +261,9 @@ namespace RICBox.Core
         {
             return PythonObject.GetAttrAsTAndDispose<string>("value_display");
         });
+
+        /// <inheritdoc/>
+        public string ValueDisplay => Value;
 
         /// <inheritdoc/>
         public object? ValueAsType => Invoke(() =>

@@ -31,6 +31,8 @@ namespace RICBox.Core
             // Subscribes after Invoke has assigned Violations; OnDispose unsubscribes before
             // Violations is disposed.
             Violations.CollectionChanged += Violations_CollectionChanged;
+            // Violations already present at start reach their fields the same way.
+            Violations_CollectionChanged(Violations, new ViolationCollectionChangedEventArgs(Violations.Violations, []));
         }
         #endregion
 

@@ -11,7 +11,7 @@ namespace RICBox.Core
     /// alive in this class until the object is disposed; this ensures that the PythonObjectContainer
     /// won't be changed.
     /// </summary>
-    public class DeviceComposite : DeviceBase, IDevice
+    public class DeviceComposite : DeviceBase, IDevice, IDeviceComposite
     {
         #region Constructor
 

@@ -2,6 +2,8 @@ using System.Collections.Immutable;
 using System.Diagnostics;
 using System.Numerics;
 using JaldeVia.Core.Util;
+using Python.Runtime;
+using Math = JaldeVia.Core.Util.Math;
 
 namespace RICBox.Core;
 
@@ -61,6 +63,17 @@ public record Diff: IDiff
         MemType = memType;
         DeviceId = deviceId;
     }
+
+    /// <summary>
+    /// Reads a Python diff: offset, vm_value and dut_value (lists of int), memtype and device_id
+    /// (either may be None).
+    /// </summary>
+    public static Diff FromPyObject(PyObject pyDiff) => new(
+        pyDiff.GetAttrAsTAndDispose<int>("offset"),
+        pyDiff.GetAttrAsTAndDispose<int[]>("vm_value"),
+        pyDiff.GetAttrAsTAndDispose<int[]>("dut_value"),
+        pyDiff.GetAttrAsTAndDispose<string?>("memtype"),
+        pyDiff.GetAttrAsTAndDispose<string?>("device_id"));
 
     public int Offset { get; init; }
     public IImmutableList<int> VmValue { get; init; }
@@ -149,6 +162,15 @@ public record BitSetDiff: IDiff
         DutValue = dutValue;
         MemType = memType;
     }
+
+    /// <summary>
+    /// Reads a Python bit-set diff: canonical_name, vm_value and dut_value (int), memtype (or None).
+    /// </summary>
+    public static BitSetDiff FromPyObject(PyObject pyDiff) => new(
+        pyDiff.GetAttrAsTAndDispose<string>("canonical_name"),
+        pyDiff.GetAttrAsTAndDispose<BigInteger>("vm_value"),
+        pyDiff.GetAttrAsTAndDispose<BigInteger>("dut_value"),
+        pyDiff.GetAttrAsTAndDispose<string?>("memtype"));
 
     public string CanonicalName { get; init; }
     public BigInteger VmValue { get; init; }

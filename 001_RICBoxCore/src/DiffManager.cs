@@ -60,13 +60,16 @@ namespace RICBox.Core
         }
 
 
-        public IReadOnlyList<Diff> GetDiffs(string? memtype = null)
+        /// <summary>
+        /// The register diffs followed by the bit-set diffs.
+        /// </summary>
+        public IReadOnlyList<IDiff> GetDiffs(string? memtype = null)
         {
             return Invoke(() =>
             {
                 using var safeMemType = memtype == null ? Runtime.None : new PyString(memtype);
                 using var pyDiffs = PythonObject.InvokeMethod("get_diffs", safeMemType);
-                return CreateDiffsFromPyObject(pyDiffs);
+                return CreateDiffsFromPyObject(pyDiffs).Concat<IDiff>(GetBitsetDiffs(memtype)).ToList();
             });
         }
         public IReadOnlyList<BitSetDiff> GetBitsetDiffs(string? memtype = null)
@@ -101,7 +104,7 @@ namespace RICBox.Core
         {
             return Invoke(() =>
             {
-                using var search = new PyLong(offset);
+                using var search = new PyInt(offset);
                 return DoQuery(search, memtype);
             });
         }

@@ -30,6 +30,11 @@ namespace RICBox.Core
             return false;
         }
 
+        public IConfig? FindConfig(string id)
+        {
+            return null;
+        }
+
         public IConfig this[int index] => null;
         public IConfig Current => null;
         public int Count => 0;

@@ -9,6 +9,7 @@ namespace RICBox.Core;
 /// </summary>
 public interface IConfigs : IEnumerable<IConfig>, IDisposable
 {
+    void ReloadConfigs();
     IConfig CreateConfig();
     bool DeleteConfig(string id);
     IConfig? FindConfig(string id);

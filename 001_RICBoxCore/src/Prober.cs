@@ -1,5 +1,6 @@
 using Python.Runtime;
 using JaldeVia.Core.Python;
+using RICBox.Core.Converters;
 using System;
 
 namespace RICBox.Core

@@ -1,5 +1,6 @@
 using Python.Runtime;
 using JaldeVia.Core.Python;
+using RICBox.Core.Converters;
 
 namespace RICBox.Core
 {
@@ -131,6 +132,16 @@ namespace RICBox.Core
             return DoConnect(connectionSettingsMcm: connectionSettings);
         }
 
+        /// <summary>
+        /// Connects with the settings the driver derives from the attached device; false when it
+        /// derives none.
+        /// </summary>
+        public bool Connect(AttachedDevice attachedDevice)
+        {
+            var connectionSettings = CreateConnectionSettings(attachedDevice);
+            return connectionSettings != null && DoConnect(connectionSettings);
+        }
+
         public bool ConnectWithCustomConnectionSettings()
         {
             return DoConnect(useCustomConnectionSettings: true);
@@ -178,9 +189,9 @@ namespace RICBox.Core
             }
             catch (Exception e)
             {
-                // "No devices attached" is detected by the Python exception name in the message
-                // and becomes false; every other failure is rethrown.
-                if (e.GetBaseException().Message.Contains("NoAttachedDevicesError"))
+                // "No devices attached" is detected by the Python exception's type name and
+                // becomes false; every other failure is rethrown.
+                if ((e.GetBaseException() as PythonException)?.Type.Name == "NoAttachedDevicesError")
                 {
                     return false;
                 }

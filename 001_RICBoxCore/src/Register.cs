@@ -31,8 +31,8 @@ namespace RICBox.Core
         {
             return Env.Invoke(scope =>
             {
-                using PyList pyValues = new PyList(values.Select(x => new PyLong(x)).ToArray());
-                using PyLong pyBytesPerRegister = new PyLong(BytesPerRegister);
+                using PyList pyValues = new PyList(values.Select(x => new PyInt(x)).ToArray());
+                using PyInt pyBytesPerRegister = new PyInt(BytesPerRegister);
                 using PyString pyEndianness = new PyString(Endianness);
                 dynamic bitOperations = scope.Import("ixtenor.util.bitoperations");
                 using dynamic bitOp = bitOperations;

@@ -17,7 +17,7 @@ namespace RICBox.Core
 
       // The three helper functions are looked up once and held for the object's lifetime, then
       // released in OnDispose.
-      PyEnvironment.Current.Invoke((PyScope scope) =>
+      PyEnvironment.Current.Invoke((PyModule scope) =>
       {
         scope.Exec("from ixtenor.io.register_programmer import copy_offset_to_virtual");
         scope.Exec("from ixtenor.io.register_programmer import copy_register_to_virtual");
@@ -79,6 +79,21 @@ namespace RICBox.Core
         pyKwArgs["target"] = register;
         pyKwArgs["memtype"] = memoryName.ToPython();
         PythonObject.InvokeMethodAndDispose("write", pyPosArgs, pyKwArgs);
+      });
+    }
+
+    /// <summary>
+    /// The register is looked up by name in the device's register map, as RegisterMap.FindRegister
+    /// does.
+    /// </summary>
+    public void Write(BigInteger value, string register, string? memoryName = null)
+    {
+      Invoke(() =>
+      {
+        using var pyRegisterMap = _pyDevice.GetAttr("register_map");
+        using var pyName = new PyString(register);
+        using var pyRegister = pyRegisterMap.InvokeMethod("find_register", pyName);
+        Write(value, pyRegister, memoryName);
       });
     }
 

@@ -75,6 +75,25 @@ namespace RICBox.Core
       IsRunning = true;
     }
 
+    public void Start(int intervalSeconds)
+    {
+      Interval = TimeSpan.FromSeconds(intervalSeconds);
+      Start();
+    }
+
+    /// <summary>
+    /// One poll on the calling thread, whether or not the monitor runs.
+    /// </summary>
+    public void PollNow()
+    {
+      var frame = Invoke(() =>
+      {
+        using var pollResponse = PythonObject.InvokeMethod("poll");
+        return StatusFrame.FromPython(pollResponse);
+      });
+      NewFrame?.Invoke(this, frame);
+    }
+
     public void Stop()
     {
       if (!IsRunning)
@@ -162,6 +181,8 @@ namespace RICBox.Core
     public event EventHandler<StatusFrame>? NewFrame;
 
     public void Start() { }
+    public void Start(int intervalSeconds) { }
+    public void PollNow() { }
     public void Stop() { }
     public void AddField(string canonicalName) { }
     public void RemoveField(string canonicalName) { }

@@ -17,7 +17,7 @@ except:
     value = None
     success = False";
 
-    private static (T value, bool success) ConvertToDataTypeImpl<T>(PyScope scope, string input, DataFieldValueType dataType)
+    private static (T value, bool success) ConvertToDataTypeImpl<T>(PyModule scope, string input, DataFieldValueType dataType)
     {
       scope.Exec("from ixtenor.registermap.datafielddefs import DataType");
       // A null input is sent to Python as an empty string.

@@ -81,7 +81,7 @@ namespace RICBox.Core
       return Invoke(() => 
       {
         var internalVirtualMemory = GetInternalVirtualMemory(memoryName);
-        using var pyLength = new PyLong(length);
+        using var pyLength = new PyInt(length);
         return internalVirtualMemory.InvokeMethodAsTAndDispose<ulong[]>("read", pyLength);
       });
     }
@@ -92,8 +92,8 @@ namespace RICBox.Core
       {
         var internalVirtualMemory = GetInternalVirtualMemory(memoryName);
 
-        using var pyOffset = new PyLong(offset);
-        using var pyLength = new PyLong(length);
+        using var pyOffset = new PyInt(offset);
+        using var pyLength = new PyInt(length);
 
         return internalVirtualMemory.InvokeMethodAsTAndDispose<ulong[]>("read_at_offset", pyOffset, pyLength);
       });
@@ -106,7 +106,7 @@ namespace RICBox.Core
         var internalVirtualMemory = GetInternalVirtualMemory(memoryName);
 
         // Each value is sent to Python as a separate integer object inside one list.
-        using var pyData = new PyList(data.Select(x => new PyLong(x)).ToArray());
+        using var pyData = new PyList(data.Select(x => new PyInt(x)).ToArray());
         internalVirtualMemory.InvokeMethodAndDispose("write", pyData);
       });
     }
@@ -117,8 +117,8 @@ namespace RICBox.Core
       {
         var internalVirtualMemory = GetInternalVirtualMemory(memoryName);
 
-        using var pyOffset = new PyLong(offset);
-        using var pyData = new PyList(data.Select(x => new PyLong(x)).ToArray());
+        using var pyOffset = new PyInt(offset);
+        using var pyData = new PyList(data.Select(x => new PyInt(x)).ToArray());
         internalVirtualMemory.InvokeMethodAndDispose("write_at_offset", pyOffset, pyData);
       });
     }
@@ -130,6 +130,19 @@ namespace RICBox.Core
         PyObject internalVirtualMemory = GetInternalVirtualMemory(memoryName);
         // Python len() on the selected memory gives the number of registers it holds.
         return internalVirtualMemory.InvokeMethodAsTAndDispose<int>("__len__");
+      });
+    }
+
+    /// <summary>
+    /// The offset at which the memory's first register sits; 0 when the memory has no
+    /// "register_offset".
+    /// </summary>
+    public int GetRegisterOffset(string memoryName = null)
+    {
+      return Invoke(() =>
+      {
+        PyObject internalVirtualMemory = GetInternalVirtualMemory(memoryName);
+        return internalVirtualMemory.HasAttr("register_offset") ? internalVirtualMemory.GetAttrAsTAndDispose<int>("register_offset") : 0;
       });
     }
 

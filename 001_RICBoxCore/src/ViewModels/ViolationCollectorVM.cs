@@ -24,6 +24,8 @@ public class ViolationCollectorVM : ViewModelBase, IViolationCollectorVM
         // keeps this view model alive.
         _collector.CollectionChanged += OnViolationCollector_CollectionChanged;
         _dataFieldMap = dataFieldMap;
+        // Violations already present at start are shown the same way as later ones.
+        OnViolationCollector_CollectionChanged(_collector, new ViolationCollectionChangedEventArgs(_collector.Violations.ToList(), []));
     }
 
     public override void Cleanup()
