@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.IO.Abstractions;
 using System.Threading.Tasks;
 using Rbpac.Packaging;
 using RICBox.Updater.Common.Database.Entities;
+using Semver;
 
 namespace RICBox.Updater.Common.Services;
 
@@ -33,4 +35,10 @@ public interface IPackageService
     
     /// <summary> Remove all error packages from database </summary>
     int PurgeErrorPackages();
+
+    /// <summary> Whether this version of the package is queued </summary>
+    bool IsRbpkgQueued(string id, SemVersion version, Architecture architecture);
+
+    /// <summary> Whether the package in this file, by its rbspec, is queued </summary>
+    Task<bool> IsRbpkgQueuedAsync(string rbpkgPath, IFileSystem fileSystem);
 }

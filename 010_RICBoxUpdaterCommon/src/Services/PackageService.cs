@@ -7,6 +7,7 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Threading.Tasks;
 using System;
+using Semver;
 
 namespace RICBox.Updater.Common.Services;
 
@@ -132,6 +133,18 @@ public class PackageService : IPackageService
 
         // Returns the number of rows deleted, which is 0 when there are no error packages.
         return _db.SaveChanges();
+    }
+
+    public bool IsRbpkgQueued(string id, SemVersion version, Architecture architecture)
+    {
+        Package? package = GetPackageOrNull(id, architecture);
+        return package is { State: PackageState.Queued } && package.Version.Equals(version);
+    }
+
+    public async Task<bool> IsRbpkgQueuedAsync(string rbpkgPath, IFileSystem fileSystem)
+    {
+        Rbspec rbspec = await new PackageReader().GetRbspecAsync(rbpkgPath, default, fileSystem);
+        return IsRbpkgQueued(rbspec.Metadata.Id, rbspec.Metadata.Version, rbspec.Metadata.Architecture);
     }
 
     private Package? GetPackageOrNull(string id, Architecture architecture)
