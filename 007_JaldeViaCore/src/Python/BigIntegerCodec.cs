@@ -71,7 +71,7 @@ namespace JaldeVia.Core.Python
             }
         }
 
-        public bool CanDecode(PyObject objectType, Type targetType)
+        public bool CanDecode(PyType objectType, Type targetType)
         {
             return targetType == typeof(BigInteger) || targetType == typeof(BigInteger[]);
         }
@@ -96,7 +96,7 @@ namespace JaldeVia.Core.Python
                 {
 
                     var valueAsBigIntegers = new System.Collections.Generic.List<BigInteger>();
-                    foreach (var pyLong in pyObj.AsEnumerable<PyLong>())
+                    foreach (var pyLong in pyObj.AsEnumerable<PyInt>())
                         using (pyLong)
                         {
                             valueAsBigIntegers.Add(GetBigIntegerFromPython(pyLong));

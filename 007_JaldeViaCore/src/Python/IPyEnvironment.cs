@@ -46,7 +46,7 @@ public interface IPyEnvironment
     /// Invokes the given delegate within the Python environment (with the Global Interpreter Lock).
     /// </summary>
     /// <param name="action">steps to execute within Python environment</param>
-    void Invoke(Action<PyScope> action);
+    void Invoke(Action<PyModule> action);
     /// <summary>
     /// Invokes the given delegate within the Python environment (with the Global Interpreter Lock)
     /// and converts the output (if any) to the specified type.
@@ -54,13 +54,13 @@ public interface IPyEnvironment
     /// <typeparam name="T">return type</typeparam>
     /// <param name="func">steps to execute within Python environment</param>
     /// <returns>output of <paramref name="func"/>convertd to type <typeparamref name="T"/></returns>
-    T Invoke<T>(Func<PyScope, T> func);
+    T Invoke<T>(Func<PyModule, T> func);
 
     /// <summary>
     /// Asynchronously invokes the given delegate within the Python environment (with the Global Interpreter Lock).
     /// </summary>
     /// <param name="action">steps to execute within Python environment</param>
-    Task InvokeAsync(Action<PyScope> action);
+    Task InvokeAsync(Action<PyModule> action);
     /// <summary>
     /// Asynchronously invokes the given delegate within the Python environment (with the Global Interpreter Lock)
     /// and converts the output (if any) to the specified type.
@@ -68,7 +68,7 @@ public interface IPyEnvironment
     /// <typeparam name="T">return type</typeparam>
     /// <param name="func">steps to execute within Python environment</param>
     /// <returns>output of <paramref name="func"/>convertd to type <typeparamref name="T"/></returns>
-    Task<T> InvokeAsync<T>(Func<PyScope, T> func);
+    Task<T> InvokeAsync<T>(Func<PyModule, T> func);
     /// <summary>
     /// Asynchronously invokes the given delegate within the Python environment (with the Global Interpreter Lock)
     /// and converts the output (if any) to the specified type.
@@ -76,7 +76,7 @@ public interface IPyEnvironment
     /// <typeparam name="T">return type</typeparam>
     /// <param name="func">steps to execute within Python environment</param>
     /// <returns>output of <paramref name="func"/>convertd to type <typeparamref name="T"/></returns>
-    Task<T> InvokeAsync<T>(Func<PyScope, Task<T>> func);
+    Task<T> InvokeAsync<T>(Func<PyModule, Task<T>> func);
 
     /// <summary>
     /// Whether or not Python is running within this Python scope.

@@ -54,16 +54,16 @@ public class PyEnvironment : IPyEnvironment, IDisposable
     {
     }
 
-    public System.Version MinPythonVersion { get; } = new(3, 9);
+    public System.Version MinPythonVersion { get; } = RICBoxPython.SupportedVersion;
 
     /// <summary>
-    /// 3.9.99 lets any 3.9.x patch pass the range check in LocatePython.
+    /// Patch 99 lets any patch of the supported version (e.g. 3.9.x) pass the range check in LocatePython.
     /// </summary>
-    public System.Version MaxPythonVersion { get; } = new(3, 9, 99);
+    public System.Version MaxPythonVersion { get; } = new(RICBoxPython.SupportedVersion.Major, RICBoxPython.SupportedVersion.Minor, 99);
 
-    public System.Version RICBoxPythonVersion { get; } = new(3, 9);
+    public System.Version RICBoxPythonVersion { get; } = RICBoxPython.SupportedVersion;
 
-    public string VirtualEnvironmentsPath { get; set; } = DefaultPaths.RICBoxVirtualEnvironmentsPath;
+    public string VirtualEnvironmentsPath { get; set; } = DefaultPaths.RICBoxPythonEnvironmentsPath;
 
     public string ActiveVirtualEnvironmentName { get; private set; } = string.Empty;
     /// <summary>
@@ -117,13 +117,14 @@ public class PyEnvironment : IPyEnvironment, IDisposable
         CreateAsyncContextThread();
 
         // set pythonnet pathing variables
-        var pythonPath = string.Join(';', _fileSystem.Path.Combine(pythonHome, PythonLibZipFilename), _fileSystem.Path.Combine(pythonHome, "DLLs"),
+        var pythonPath = Util.Runtime.IsWindows ? string.Join(';', _fileSystem.Path.Combine(pythonHome, PythonLibZipFilename), _fileSystem.Path.Combine(pythonHome, "DLLs"),
             _fileSystem.Path.Combine(pythonHome, "lib"), _fileSystem.Path.Combine(pythonHome, "scripts"), _fileSystem.Path.Combine(new[] {pythonHome}),
-            _fileSystem.Path.Combine(pythonHome, "lib", "site-packages"));
+            _fileSystem.Path.Combine(pythonHome, "lib", "site-packages"))
+            : string.Join(':', [.. PosixLibraryPaths(pythonHome), SitePackages(pythonHome)]);
 
 
         // Python home goes first so its DLLs resolve before anything else on PATH.
-        string path = pythonHome + ";" + _originalPath;
+        string path = pythonHome + System.IO.Path.PathSeparator + _originalPath;
 
         // Set embedded meta-environment variables for Python.  Alternatively, use standard environment variables
         _environment.SetEnvironmentVariable("PATH", path);
@@ -131,7 +132,10 @@ public class PyEnvironment : IPyEnvironment, IDisposable
         _environment.SetEnvironmentVariable("PYTHONPATH", pythonPath);
         // ProgramName, PythonHome and PythonPath must be set before PythonEngine.Initialize, which
         // reads them.
-        PythonEngine.ProgramName = _fileSystem.Path.Combine(pythonHome, "python.exe");
+        // pythonnet 3 loads the runtime library named here (it can only be set before Initialize).
+        if (!PythonEngine.IsInitialized)
+            global::Python.Runtime.Runtime.PythonDLL = PythonLibrary(pythonHome);
+        PythonEngine.ProgramName = Util.Runtime.IsWindows ? _fileSystem.Path.Combine(pythonHome, "python.exe") : _fileSystem.Path.Combine(pythonHome, "bin", PosixPythonName);
         PythonEngine.PythonHome = pythonHome;
 
         // Render module search path in order to eliminate harmless warnings.
@@ -167,7 +171,7 @@ public class PyEnvironment : IPyEnvironment, IDisposable
     {
         var installation = LocatePython(version);
         var pythonHome = installation.HomePath;
-        var python = _fileSystem.Path.Combine(pythonHome, "python.exe");
+        var python = installation.InterpreterPath;
 
         // try to create the paths first
         var venvPath = _fileSystem.Path.Combine(VirtualEnvironmentsPath, name + GetArchSuffix(installation.Architecture));
@@ -186,10 +190,10 @@ public class PyEnvironment : IPyEnvironment, IDisposable
 
         // cmd /C strips one outer pair of quotes, so the extra pair keeps the quoted interpreter
         // path and the quoted venv path intact.
-        var args = $"/C \"\"{python}\" -m venv \"{venvPath}\"\"";
+        var args = Util.Runtime.IsWindows ? $"/C \"\"{python}\" -m venv \"{venvPath}\"\"" : $"/C \"{python}\" -m venv \"{venvPath}\"";
         // Runs the async call on the thread pool and blocks, so a caller's synchronization context
         // cannot deadlock the wait.
-        var result = Task.Run(() => _shell.ExecuteAsync("cmd.exe", args, TimeSpan.FromMinutes(5), token)).GetAwaiter().GetResult();
+        var result = Task.Run(() => _shell.ExecuteAsync(ShellName, ShellArgs(args), TimeSpan.FromMinutes(5), token)).GetAwaiter().GetResult();
 
         // Only stdout is attached on failure.
         return result.ExitCode == 0
@@ -251,31 +255,37 @@ public class PyEnvironment : IPyEnvironment, IDisposable
 
         CreateAsyncContextThread();
 
-        var venvScripts = _fileSystem.Path.Combine(venvPath, "scripts");
+        var venvScripts = _fileSystem.Path.Combine(venvPath, Util.Runtime.IsWindows ? "scripts" : "bin");
 
         // the first line of pyvenv.cfg holds the python home
         var homeLine = _fileSystem.File.ReadLines(_fileSystem.Path.Combine(venvPath, "pyvenv.cfg")).Take(1).First(); // i.e. "home = C:\Python39"
         // Skips the 7 characters of "home = ", e.g. "home = C:\Python39" gives "C:\Python39".
         var pythonHome = homeLine[7..^0];
+        // A posix venv names the interpreter's bin folder; the home is the prefix above it.
+        if (!Util.Runtime.IsWindows)
+            pythonHome = _fileSystem.Path.GetDirectoryName(pythonHome)!;
 
         // set pythonnet pathing variables
-        var pythonPath = string.Join(';', _fileSystem.Path.Combine(pythonHome, PythonLibZipFilename), _fileSystem.Path.Combine(pythonHome, "DLLs"),
+        var pythonPath = Util.Runtime.IsWindows ? string.Join(';', _fileSystem.Path.Combine(pythonHome, PythonLibZipFilename), _fileSystem.Path.Combine(pythonHome, "DLLs"),
             _fileSystem.Path.Combine(pythonHome, "lib"), _fileSystem.Path.Combine(new[] {pythonHome}),
-            venvPath, _fileSystem.Path.Combine(venvPath, "lib", "site-packages"));
+            venvPath, _fileSystem.Path.Combine(venvPath, "lib", "site-packages"))
+            : string.Join(':', [.. PosixLibraryPaths(pythonHome), pythonHome, venvPath, SitePackages(venvPath)]);
 
         // Scripts first so a bare "python" run through cmd, as in InstallWheel and PipFreeze,
         // resolves to the venv interpreter.
-        string path = venvScripts + ";" + pythonHome + ";" + _originalPath;
+        string path = venvScripts + System.IO.Path.PathSeparator + pythonHome + System.IO.Path.PathSeparator + _originalPath;
 
         _environment.SetEnvironmentVariable("PATH", path);
         // Read by IsVirtualEnvironment and compared on the next call.
         _environment.SetEnvironmentVariable("VIRTUAL_ENV", venvPath);
 
         // the virtual env only has a partial  python .dll file, so we need to link to the one in the Python39 folder manually
-        LibraryLoader.Load(_fileSystem.Path.Combine(pythonHome, PythonDllFilename));
+        // (pythonnet 3 takes it before Initialize only)
+        if (!PythonEngine.IsInitialized)
+            global::Python.Runtime.Runtime.PythonDLL = PythonLibrary(pythonHome);
 
         // if virtual env, then it should be the python from the virtual env
-        PythonEngine.ProgramName = _fileSystem.Path.Combine(venvPath, "scripts", "python.exe");
+        PythonEngine.ProgramName = _fileSystem.Path.Combine(venvScripts, PythonExe);
         PythonEngine.PythonHome = pythonHome;
 
         // Render module search path in order to eliminate harmless warnings.
@@ -323,10 +333,11 @@ public class PyEnvironment : IPyEnvironment, IDisposable
             // https://github.com/python/cpython/issues/79978
             // https://bugs.python.org/issue43175
             const string initScript = @"
+import os
 import sys
 from pathlib import Path
-sys.executable = str(Path(venvScripts) / 'python.exe')
-sys.path = pythonPath.split(';')
+sys.executable = str(Path(venvScripts) / ('python.exe' if os.name == 'nt' else 'python'))
+sys.path = pythonPath.split(os.pathsep)
 sys.prefix = venvPath
 sys.exec_prefix = venvPath
 sys.base_prefix = pythonHome
@@ -334,7 +345,7 @@ sys.base_exec_prefix = pythonHome
 
 # For more see https://github.com/python/cpython/issues/79978
 import multiprocessing
-pythonw_exe = str(Path(pythonHome) / 'pythonw.exe')
+pythonw_exe = str(Path(pythonHome) / 'pythonw.exe') if os.name == 'nt' else sys.executable
 sys._base_executable = pythonw_exe
 multiprocessing.set_executable(pythonw_exe)
 ";
@@ -347,8 +358,8 @@ multiprocessing.set_executable(pythonw_exe)
         PyObjectConversions.RegisterEncoder(bigIntCodec);
         PyObjectConversions.RegisterDecoder(bigIntCodec);
 
-        // Only '\' is treated as a separator; a path ending in '\' gives an empty name.
-        var pathSplits = venvPath.Split('\\');
+        // Only the platform's separator is treated as one; a path ending in it gives an empty name.
+        var pathSplits = venvPath.Split(System.IO.Path.DirectorySeparatorChar);
         ActiveVirtualEnvironmentName = pathSplits[^1];
         
         Current = this;
@@ -356,12 +367,14 @@ multiprocessing.set_executable(pythonw_exe)
 
     public void CreateRICBoxVirtualEnvironment(string pluginName, IProgress<PluginProgress>? progress = null, CancellationToken token = default)
     {
-        CreateCompleteVirtualEnvironment(RICBoxPythonVersion, pluginName, progress, token);
+        // "R_" as in RICBoxPython.GetDefaultPyenvPath, where PluginManager looks for it.
+        CreateCompleteVirtualEnvironment(RICBoxPythonVersion, "R_" + pluginName, progress, token);
     }
 
     public void InitializeRICBoxDevelopmentEnvironment(string devVenvPath, IProgress<PluginProgress>? progress = null, CancellationToken token = default)
     {
-        VirtualEnvironmentsPath = devVenvPath;
+        // The folder holding the venv, so that VirtualEnvironmentsPath + ActiveVirtualEnvironmentName is the venv again.
+        VirtualEnvironmentsPath = _fileSystem.Path.GetDirectoryName(devVenvPath)!;
         InitializeVirtualEnvironment(devVenvPath, progress, token);
     }
 
@@ -407,7 +420,7 @@ multiprocessing.set_executable(pythonw_exe)
     public bool IsPackageInstalled(string venvPath, string packageName, System.Version minimumVersion)
     {
         // get all matching dist-info directories of the package
-        var packages = _fileSystem.Directory.EnumerateDirectories(_fileSystem.Path.Combine(venvPath, "Lib", "site-packages"),
+        var packages = _fileSystem.Directory.EnumerateDirectories(SitePackages(venvPath),
             packageName + @"-*dist-info");
         if (packages.Any())
         {
@@ -468,7 +481,7 @@ multiprocessing.set_executable(pythonw_exe)
         _logger.Trace("Installing wheel: " + packageName);
 
         // "python" resolves through the PATH set by InitializeVirtualEnvironment.
-        var result = Task.Run(async () => await _shell.ExecuteAsync("cmd.exe", args, TimeSpan.FromMinutes(5), token)).GetAwaiter().GetResult();
+        var result = Task.Run(async () => await _shell.ExecuteAsync(ShellName, ShellArgs(args), TimeSpan.FromMinutes(5), token)).GetAwaiter().GetResult();
 
         if (result.ExitCode != 0)
             throw new Exception("Error installing wheel " + packageName)
@@ -494,7 +507,7 @@ multiprocessing.set_executable(pythonw_exe)
 
         var args = "/C python -m pip freeze";
 
-        Task.Run(async () => await _shell.ExecuteAsync("cmd.exe", args, TimeSpan.FromMinutes(5), token)).GetAwaiter().GetResult();
+        Task.Run(async () => await _shell.ExecuteAsync(ShellName, ShellArgs(args), TimeSpan.FromMinutes(5), token)).GetAwaiter().GetResult();
     }
 
     /// <summary>
@@ -581,7 +594,7 @@ multiprocessing.set_executable(pythonw_exe)
         {
             // The old scope is disposed before a new one is created under the same name.
             GetScope()?.Dispose();
-            Py.CreateScope(INITIAL_SCOPE);
+            _scope = Py.CreateScope(INITIAL_SCOPE);
         }
     }
 
@@ -590,9 +603,10 @@ multiprocessing.set_executable(pythonw_exe)
         if (!PythonEngine.IsInitialized)
             return;
 
-        // Clears every registered scope, not just the default one.
+        // Drops the default scope, the only one this class keeps.
         using (Py.GIL())
-            PyScopeManager.Global.Clear();
+            _scope?.Dispose();
+        _scope = null;
 
         CreateScope();
     }
@@ -627,6 +641,7 @@ multiprocessing.set_executable(pythonw_exe)
         ActiveVirtualEnvironmentName = string.Empty;
 
         Current = null;
+        _scope = null;
 
         GC.Collect(2, GCCollectionMode.Forced, blocking: true, compacting: true);
     }
@@ -637,14 +652,14 @@ multiprocessing.set_executable(pythonw_exe)
     void ThrowIfPythonNotFoundInVirtualEnvironment(string venvPath)
     {
         // Checked under Scripts, where venv places the Windows interpreter.
-        var venvPython = _fileSystem.Path.Combine(venvPath, "Scripts", "python.exe");
+        var venvPython = _fileSystem.Path.Combine(venvPath, Util.Runtime.IsWindows ? "Scripts" : "bin", PythonExe);
         if (!_fileSystem.File.Exists(venvPython))
             throw new FileNotFoundException("Python not found", venvPython);
     }
 
     void ThrowIfNotVirtualEnvironment(string venvPath)
     {
-        var venvPython = _fileSystem.Path.Combine(venvPath, "Scripts", "activate");
+        var venvPython = _fileSystem.Path.Combine(venvPath, Util.Runtime.IsWindows ? "Scripts" : "bin", "activate");
         if (!_fileSystem.File.Exists(venvPython))
             throw new InvalidOperationException($"Python Home ({venvPath}) is not a virtual environment");
     }
@@ -671,6 +686,32 @@ multiprocessing.set_executable(pythonw_exe)
     /// </summary>
     static string GetArchSuffix(Architecture arch) => arch == Architecture.X64 ? "-x64" : "-x86";
 
+    // Off Windows: pyenv/posix layout (bin/, lib/python3.11/, lib/libpython3.11.so) and /bin/sh for cmd.exe.
+    static string PythonExe => Util.Runtime.IsWindows ? "python.exe" : "python";
+
+    string PosixPythonName => $"python{RICBoxPythonVersion.Major}.{RICBoxPythonVersion.Minor}";
+
+    string PythonLibrary(string home) => Util.Runtime.IsWindows
+        ? _fileSystem.Path.Combine(home, PythonDllFilename)
+        : _fileSystem.Path.Combine(home, "lib", $"lib{PosixPythonName}.so");
+
+    string SitePackages(string prefix) => Util.Runtime.IsWindows
+        ? _fileSystem.Path.Combine(prefix, "Lib", "site-packages")
+        : _fileSystem.Path.Combine(prefix, "lib", PosixPythonName, "site-packages");
+
+    string[] PosixLibraryPaths(string home) =>
+    [
+        _fileSystem.Path.Combine(home, "lib", PosixPythonName.Replace(".", "") + ".zip"), _fileSystem.Path.Combine(home, "lib", PosixPythonName),
+        _fileSystem.Path.Combine(home, "lib", PosixPythonName, "lib-dynload")
+    ];
+
+    static string ShellName => Util.Runtime.IsWindows ? "cmd.exe" : "/bin/sh";
+
+    /// <summary>
+    /// cmd.exe takes "/C &lt;command&gt;" as it is; /bin/sh gets the command as one quoted -c argument.
+    /// </summary>
+    static string ShellArgs(string args) => Util.Runtime.IsWindows ? args : "-c \"" + args[3..].Replace("\"", "\\\"") + "\"";
+
     #endregion
 
     #region Scope Invoke
@@ -679,7 +720,10 @@ multiprocessing.set_executable(pythonw_exe)
 
     // sets up the global python context
     [DebuggerStepThrough]
-    static PyScope? GetScope() => PythonEngine.IsInitialized && PyScopeManager.Global.Contains(INITIAL_SCOPE) ? PyScopeManager.Global.Get(INITIAL_SCOPE) : null;
+    static PyModule? GetScope() => PythonEngine.IsInitialized ? _scope : null;
+
+    // pythonnet 3 keeps no registry of named scopes, so the default one is held here.
+    static PyModule? _scope;
 
     [DebuggerStepThrough]
     async Task InvokeAsync(Action action)
@@ -712,9 +756,9 @@ multiprocessing.set_executable(pythonw_exe)
     /// Invokes the specified action delegate within the dynamically created
     /// 'Starter' scope and return the result of running that action.
     /// </summary>
-    /// <param name="action">An instance of <see cref="PyScope"/> representing the Python scope in which to run the script</param>
+    /// <param name="action">An instance of <see cref="PyModule"/> representing the Python scope in which to run the script</param>
     [DebuggerStepThrough]
-    public void Invoke(Action<PyScope?> action)
+    public void Invoke(Action<PyModule?> action)
     {
         // Runs on the calling thread, holding the GIL only for the duration of the delegate.
         try
@@ -737,9 +781,9 @@ multiprocessing.set_executable(pythonw_exe)
     /// Invokes the specified action delegate within the dynamically created
     /// 'Starter' scope and return the result of running that action.
     /// </summary>
-    /// <param name="action">An instance of <see cref="PyScope"/> representing the Python scope in which to run the script</param>
+    /// <param name="action">An instance of <see cref="PyModule"/> representing the Python scope in which to run the script</param>
     [DebuggerStepThrough]
-    public async Task InvokeAsync(Action<PyScope?> action)
+    public async Task InvokeAsync(Action<PyModule?> action)
     {
         // NB: IMPORTANT: DO NOT EXECUTE ANY CODE OUTSIDE OF THE ACTION DELEGATE - RESULTS IN STACKOVERFLOW
         // see https://bugs.python.org/issue43197
@@ -773,7 +817,7 @@ multiprocessing.set_executable(pythonw_exe)
     /// <param name="func"></param>
     /// <returns></returns>
     [DebuggerStepThrough]
-    public T? Invoke<T>(Func<PyScope?, T?> func)
+    public T? Invoke<T>(Func<PyModule?, T?> func)
     {
         try
         {
@@ -792,7 +836,7 @@ multiprocessing.set_executable(pythonw_exe)
     }
 
     [DebuggerStepThrough]
-    public async Task<T?> InvokeAsync<T>(Func<PyScope?, T?> func)
+    public async Task<T?> InvokeAsync<T>(Func<PyModule?, T?> func)
     {
         return await Task.Run(() =>
             {
@@ -824,7 +868,7 @@ multiprocessing.set_executable(pythonw_exe)
     /// <param name="func"></param>
     /// <returns></returns>
     [DebuggerStepThrough]
-    public async Task<T?> InvokeAsync<T>(Func<PyScope?, Task<T?>> func)
+    public async Task<T?> InvokeAsync<T>(Func<PyModule?, Task<T?>> func)
     {
         return await Task.Run(() =>
             {

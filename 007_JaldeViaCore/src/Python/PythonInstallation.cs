@@ -75,8 +75,8 @@ public class PythonInstallation : IPythonLocator
     {
         if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             return GetWindowsPythonDllFilename(home, version);
-        // On other platforms no DLL path is known, so callers get an empty string.
-        return string.Empty;
+        // Elsewhere the shared library sits under the installation's lib folder, e.g. lib/libpython3.9.so.
+        return Path.Combine(home, "lib", $"libpython{version.Major}.{version.Minor}.so");
     }
 
     /// <summary>
@@ -94,8 +94,35 @@ public class PythonInstallation : IPythonLocator
         if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             foreach (var x in EnumerateRegistryInstallations(found))
                 yield return x;
+        else
+            foreach (var x in EnumeratePosixInstallations(found))
+                yield return x;
 
         yield break;
+    }
+
+    /// <summary>
+    /// Off Windows: the pythonM.m interpreters in pyenv's versions (PYENV_ROOT, else ~/.pyenv) and on
+    /// PATH whose installation (the folder above bin) holds the shared library.
+    /// </summary>
+    private static IEnumerable<PythonInstallation> EnumeratePosixInstallations(SortedSet<string> found)
+    {
+        var pyenvRoot = System.Environment.GetEnvironmentVariable("PYENV_ROOT")
+            ?? Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), ".pyenv");
+        var versions = Path.Combine(pyenvRoot, "versions");
+        var binFolders = (Directory.Exists(versions) ? Directory.GetDirectories(versions).Select(v => Path.Combine(v, "bin")) : [])
+            .Concat((System.Environment.GetEnvironmentVariable("PATH") ?? string.Empty).Split(Path.PathSeparator));
+
+        foreach (var bin in binFolders.Where(Directory.Exists))
+            foreach (var pythonPath in Directory.GetFiles(bin, "python3.*"))
+            {
+                // "python3.9" gives 3.9; "python3.9-config" and the like do not parse.
+                if (!Version.TryParse(Path.GetFileName(pythonPath)["python".Length..], out var version))
+                    continue;
+                var home = Path.GetDirectoryName(Path.GetDirectoryName(pythonPath))!;
+                if (File.Exists(GetPythonDllFilename(home, version)) && found.Add(pythonPath))
+                    yield return new PythonInstallation(pythonPath, home, version, RuntimeInformation.ProcessArchitecture);
+            }
     }
 
     private static IEnumerable<PythonInstallation> EnumerateRegistryInstallations(SortedSet<string> found)

@@ -23,7 +23,7 @@ public class PythonLogProvider : PythonObjectContainer, IPythonLogProvider
         _newRecordEvent = new(this, x => x.OnNewRecord(null!), "new_record");
     }
 
-    private void LoadAppHandler(PyScope scope)
+    private void LoadAppHandler(PyModule scope)
     {
         scope.Exec("from ixtenor.logging import get_app_handler");
         this.PythonObject = scope.Eval("get_app_handler()");

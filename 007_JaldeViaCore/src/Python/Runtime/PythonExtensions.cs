@@ -27,7 +27,7 @@ namespace Python.Runtime
         {
             // Non-iterable objects yield an empty sequence instead of throwing.
             if (pyObject.IsIterable())
-                using (var iter = new PyIter(pyObject))
+                using (var iter = new PyIterable(pyObject))
                     foreach (var item in iter)
                         yield return item.As<T>();
         }
@@ -54,8 +54,8 @@ namespace Python.Runtime
             // empty trace is returned.
             if (PyEnvironment.Current == null) return string.Empty;
 
-            // A zero PyTB means the exception carries no traceback.
-            if (pe.PyTB == IntPtr.Zero) return string.Empty;
+            // A null Traceback means the exception carries no traceback.
+            if (pe.Traceback is null) return string.Empty;
 
             try
             {
@@ -65,7 +65,7 @@ namespace Python.Runtime
                     using (var tracebackScope = scope.NewScope())
                     {
                         dynamic tb = tracebackScope.Import("traceback");
-                        var pyObj = new PyObject(pe.PyTB);
+                        var pyObj = pe.Traceback;
                         traceback = tb.format_tb(pyObj).ToString();
                         
                     }
