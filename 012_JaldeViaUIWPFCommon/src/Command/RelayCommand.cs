@@ -1,0 +1,26 @@
+using System.Windows.Input;
+
+namespace JaldeVia.UI.WPF.Common.Command;
+
+/// <summary>
+/// A command that calls an action with the command parameter; it can always execute.
+/// </summary>
+public class RelayCommand : ICommand
+{
+    private readonly Action<object?> _execute;
+
+    public RelayCommand(Action<object?> execute)
+    {
+        _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+    }
+
+    public event EventHandler? CanExecuteChanged
+    {
+        add { }
+        remove { }
+    }
+
+    public bool CanExecute(object? parameter) => true;
+
+    public void Execute(object? parameter) => _execute(parameter);
+}
