@@ -24,7 +24,7 @@ namespace RICBox.Core
                     // Iterates the dict's items() view, so each element is a pair made of an index
                     // and a sequence of names.
                     using var pyDict = pyIndexedFields.InvokeMethod("items");
-                    using var iterPy = new PyIter(pyDict);
+                    using var iterPy = PyIter.GetIter(pyDict);
 
                     foreach (PyObject item in iterPy)
                     {

@@ -45,7 +45,7 @@ namespace RICBox.Core
             var registersAtOffset = new List<string>();
             using var listing = new PyTuple(listingObj);
             int offset = listing[0].As<int>();
-            using var registers = new PyIter(listing[1]);
+            using var registers = PyIter.GetIter(listing[1]);
             foreach(var registerObj in registers)
             {
               registersAtOffset.Add(registerObj.GetAttrAsTAndDispose<string>("canonical_name"));
