@@ -1,7 +1,7 @@
 using JaldeVia.Core.Plugins;
 using Xunit;
 
-namespace RICBox.Tests.JaldeVia;
+namespace RICBox.Tests.JaldeViaCore;
 
 public class DiagramResolverTests
 {

@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 using JaldeVia.Core.Events;
 using Xunit;
 
-namespace RICBox.Tests.JaldeVia;
+namespace RICBox.Tests.JaldeViaCore;
 
 public class EventAggTests
 {

@@ -4,7 +4,7 @@ using JaldeVia.Core.IO;
 using JaldeVia.Core.Util;
 using Xunit;
 
-namespace RICBox.Tests.JaldeVia;
+namespace RICBox.Tests.JaldeViaCore;
 
 public class IoTests
 {

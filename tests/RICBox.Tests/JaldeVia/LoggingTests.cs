@@ -5,13 +5,13 @@ using NLog.Targets;
 using NLog.Targets.Wrappers;
 using Xunit;
 
-namespace RICBox.Tests.JaldeVia;
+namespace RICBox.Tests.JaldeViaCore;
 
 public class LoggingTests
 {
-    private class TempAppData(string path) : global::JaldeVia.Core.Environment, global::JaldeVia.Core.IEnvironment
+    private class TempAppData(string path) : JaldeVia.Core.Environment, JaldeVia.Core.IEnvironment
     {
-        string global::JaldeVia.Core.IEnvironment.GetFolderPath(System.Environment.SpecialFolder folder) => path;
+        string JaldeVia.Core.IEnvironment.GetFolderPath(System.Environment.SpecialFolder folder) => path;
     }
 
     [Fact]

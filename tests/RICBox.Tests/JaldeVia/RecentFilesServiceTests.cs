@@ -2,7 +2,7 @@ using JaldeVia.Core.Settings;
 using JaldeVia.UI.Core.Services;
 using Xunit;
 
-namespace RICBox.Tests.JaldeVia;
+namespace RICBox.Tests.JaldeViaCore;
 
 public class RecentFilesServiceTests
 {
