@@ -63,7 +63,7 @@ public class PyEnvironmentTests(PythonFixture python)
         using var build = new TemporaryDirectory();
         var version = $"1.0.{Random.Shared.Next(1, 1_000_000)}";
         var wheel = PythonFixture.BuildWheel(build.Directory, "ricbox_test_plugin", version, "");
-        PythonFixture.BuildTarGz(Path.Combine(dir.Directory, $"ricbox_test_plugin-{version}-{JaldeVia.Core.Util.Runtime.PythonPlatformString}.tar.gz"), wheel);
+        PythonFixture.BuildTarGz(Path.Combine(dir.Directory, $"ricbox_test_plugin-{version}-{(global::JaldeVia.Core.Util.Runtime.PythonPlatformString)}.tar.gz"), wheel);
 
         Env.InstallRICBoxPlugin(dir.Directory, "ricbox_test_plugin");
 
