@@ -4,7 +4,6 @@ using JaldeVia.Core.Plugins;
 using JaldeVia.Core.Plugins.Events;
 using RICBox.Core;
 using RICBox.Core.Events;
-using RICBox.Core.Serialization;
 using RICBox.UI.WPF.Core;
 using RICBox.UI.WPF.Core.Plugins;
 using RICBox.UI.WPF.Diagrams.Tools;

@@ -229,12 +229,12 @@ namespace RICBox.UI.WPF.Diagrams.Tools
         {
             // Environment variables in the initial directory, such as %USERPROFILE%, are expanded
             // before the dialog opens.
-            var expandedPath = Environment.ExpandEnvironmentVariables(InitialDirectory);
+            var expandedPath = System.Environment.ExpandEnvironmentVariables(InitialDirectory ?? "");
             return UiServices.Default.IODialog.ShowSaveDialog("Save File", null, FileFilter, expandedPath, System.Windows.Window.GetWindow(this));
         }
         private string ShowOpenDialog()
         {
-            var expandedPath = Environment.ExpandEnvironmentVariables(InitialDirectory);
+            var expandedPath = System.Environment.ExpandEnvironmentVariables(InitialDirectory ?? "");
             return UiServices.Default.IODialog.ShowOpenDialog("Open File", null, FileFilter, expandedPath, System.Windows.Window.GetWindow(this));
         }
         private IDataFieldLiveVM GetMetadata()
