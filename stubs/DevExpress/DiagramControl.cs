@@ -59,6 +59,8 @@ public class DiagramControl : Control, IDiagramControl
 
     internal DiagramRoot Root => _root;
 
+    internal event EventHandler? RootChanged;
+
     public bool ShowGrid { get; set; }
 
     public bool ShowRulers { get; set; }
@@ -97,6 +99,7 @@ public class DiagramControl : Control, IDiagramControl
         _scrollViewer.Content = _root;
         ApplyZoom();
         _root.Attach(this);
+        RootChanged?.Invoke(this, EventArgs.Empty);
     }
 
     /// <summary>

@@ -10,7 +10,16 @@ namespace DevExpress.Xpf.Diagram;
 public class DiagramPanAndZoomControl : Control
 {
     public static readonly DependencyProperty DiagramProperty = DependencyProperty.Register(nameof(Diagram), typeof(DiagramControl), typeof(DiagramPanAndZoomControl),
-        new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
+        new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, (d, e) =>
+        {
+            var control = (DiagramPanAndZoomControl)d;
+            if (e.OldValue is DiagramControl old)
+                old.RootChanged -= control.OnRootChanged;
+            if (e.NewValue is DiagramControl diagram)
+                diagram.RootChanged += control.OnRootChanged;
+        }));
+
+    private void OnRootChanged(object? sender, EventArgs e) => InvalidateVisual();
 
     public DiagramControl? Diagram
     {
@@ -20,7 +29,7 @@ public class DiagramPanAndZoomControl : Control
 
     protected override void OnRender(DrawingContext dc)
     {
-        // The brush follows the page as it changes, including a new root after a new document.
+        // The brush follows the page as it changes; a new document brings a new page (OnRootChanged).
         Brush page = Diagram is null ? Brushes.White : new VisualBrush { Visual = Diagram.Root, Stretch = Stretch.Uniform };
         dc.DrawRectangle(Brushes.White, null, new Rect(RenderSize));
         dc.DrawRectangle(page, new Pen(Brushes.Gray, 1), new Rect(RenderSize));
