@@ -1,7 +1,7 @@
 using DevExpress.Diagram.Core;
 using DevExpress.Xpf.Diagram;
 using RICBox.Core;
-using RICBox.Core.UiMediator;
+using static RICBox.Core.UiMediator;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -22,8 +22,8 @@ public class ControllableElementDispatcher
 			RequestKind.Show => () => ShowElement(item),
 			RequestKind.Disable => () => DisableElement(item),
 			RequestKind.Enable => () => EnableElement(item),
-			RequestKind.SetText => () => SetElementText(item, value),
-			RequestKind.SetToolTip => () => SetElementToolTip(item, value),
+			RequestKind.Text => () => SetElementText(item, value),
+			RequestKind.Tooltip => () => SetElementToolTip(item, value),
 			_ => () => { }
 		};
 

@@ -18,7 +18,7 @@ namespace RICBox.UI.WPF.Core.Converters
             if ((new Type[] { typeof(int), typeof(long), typeof(ulong), typeof(BigInteger) }).Contains(typeof(T)))
             {
                 //NOTE: does not match ST so keep to 2 digits
-                var numDigits = System.Math.Max(2, JaldeVia.Core.Util.Math.NumberOfHexDigits((double)(ulong)System.Convert.ChangeType(value, typeof(ulong))));
+                var numDigits = System.Math.Max(2, JaldeVia.Core.Util.Math.NumberOfHexDigits(double.Parse(value!.ToString()!)));
 
                 //Force min 2 digits to match ST with the exception of large numbers
                 if (numDigits % 2 != 0)
@@ -26,7 +26,9 @@ namespace RICBox.UI.WPF.Core.Converters
                     numDigits++;
                 }
 
-                return string.Format($"0x{{0:X{numDigits}}}", value);
+                var hex = string.Format($"{{0:X{numDigits}}}", value);
+                // BigInteger writes a leading sign digit (255 gives 0FF); dropping it keeps the even count.
+                return "0x" + (hex.Length > numDigits && hex[0] == '0' ? hex[1..] : hex);
             }
 
             return (value?.ToString())!;
