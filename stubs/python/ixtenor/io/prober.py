@@ -37,5 +37,5 @@ def connection_settings_from_found_device(attached_device, device):
     """Settings that connect to an attached device (as found by probe)."""
     if settings_field(attached_device, "adapter_name") != "Emulator":
         return None
-    return {"adapter": "Emulator", "protocol": "I2C", "resource": settings_field(attached_device, "adapter_resource"),
-            "address": settings_field(attached_device, "address")}
+    return {"adapter": "Emulator", "protocol": I2C, "resource": settings_field(attached_device, "adapter_resource"),
+            "adapter_settings": {}, "protocol_settings": {"address": settings_field(attached_device, "address")}}

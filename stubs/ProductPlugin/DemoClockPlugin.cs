@@ -1,0 +1,87 @@
+// Stand-in for a product plug-in from outside the repo: the .NET side of the DemoClock stand-in driver (stubs/python).
+using JaldeVia.Core.Events;
+using JaldeVia.Core.Plugins;
+using JaldeVia.Core.Python;
+using Microsoft.Extensions.DependencyInjection;
+using Python.Runtime;
+using RICBox.Core;
+using RICBox.Core.ViewModels;
+
+namespace RICBox.ProductPlugin;
+
+public class DemoClockPluginFactory : IPluginFactory
+{
+    public const string PythonPackage = "democlock";
+
+    public Type PluginType => typeof(DemoClockPlugin);
+
+    public Manifest Manifest { get; } = new ProductManifest
+    {
+        Name = "DemoClock",
+        Description = "DemoClock clock generator (stand-in product on an emulated chip)",
+        ProductFamily = "DemoClock",
+        ProductFamilies = ["DemoClock"],
+        PythonPackage = PythonPackage,
+        Products =
+        [
+            new() { ProductFamily = "DemoClock", PartNumber = "DC100", HardwareRevision = "A", DisplayString = "DC100 rev A" },
+            new() { ProductFamily = "DemoClock", PartNumber = "DC100", HardwareRevision = "B", DisplayString = "DC100 rev B" },
+        ],
+    };
+
+    public void Configure(IServiceCollection services) => services.AddTransient<DemoClockPlugin>();
+}
+
+/// <summary>
+/// Starts Python in the venv PluginManager names (unless it runs already), installs the driver from the tarball beside
+/// this assembly, and builds the product and its view model.
+/// </summary>
+public class DemoClockPlugin(IEventAgg eventAggregator) : ProductPluginBase(eventAggregator)
+{
+    private DemoClockProduct? _product;
+    private DemoClockProductVM? _productVM;
+
+    public override void Initialize(ProductPluginConfig config)
+    {
+        base.Initialize(config);
+        if (PyEnvironment.Current is null)
+            new PyEnvironment().InitializeVirtualEnvironment(config.PyenvPath!);
+        PyEnvironment.Current!.InstallRICBoxPlugin(Path.GetDirectoryName(GetType().Assembly.Location)!, DemoClockPluginFactory.PythonPackage);
+        _product = new DemoClockProduct(config.PartNumber!, config.HardwareRevision!);
+        _productVM = new DemoClockProductVM();
+        _productVM.Initialize(_product);
+    }
+
+    public override object? Get(string name) => name switch
+    {
+        "ProductViewModel" => _productVM,
+        "ProductOverview" => _productVM?.Overview,
+        "ProductPowerEstimateReport" => _productVM?.PowerEstimate,
+        "ProductReference" => _productVM?.References,
+        "DriverInfo" => _productVM?.DriverInfo,
+        "DiagramXml" => GetDiagramXml(),
+        _ => null,
+    };
+
+    protected override void OnDispose()
+    {
+        _productVM?.Dispose();
+        _product?.Dispose();
+        base.OnDispose();
+    }
+}
+
+public class DemoClockProduct(string partNumber, string hardwareRevision) : Product(partNumber, hardwareRevision)
+{
+    protected override PyObject CreateProduct(string partNumber, string hardwareRevision) => PyEnvironment.Current.Invoke(scope =>
+    {
+        // The package may have been installed after the interpreter looked at site-packages.
+        scope!.Exec($"import importlib; importlib.invalidate_caches(); from {DemoClockPluginFactory.PythonPackage}.ricbox import create_product");
+        using var create = scope.Eval("create_product");
+        using var pyPartNumber = new PyString(partNumber);
+        using var pyHardwareRevision = new PyString(hardwareRevision);
+        return create.Invoke(pyPartNumber, pyHardwareRevision);
+    })!;
+}
+
+public class DemoClockProductVM : ProductVM;
