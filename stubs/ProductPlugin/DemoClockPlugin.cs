@@ -11,13 +11,14 @@ namespace RICBox.ProductPlugin;
 
 public class DemoClockPluginFactory : IPluginFactory
 {
+    public const string Name = "DemoClock";
     public const string PythonPackage = "democlock";
 
     public Type PluginType => typeof(DemoClockPlugin);
 
     public Manifest Manifest { get; } = new ProductManifest
     {
-        Name = "DemoClock",
+        Name = Name,
         Description = "DemoClock clock generator (stand-in product on an emulated chip)",
         ProductFamily = "DemoClock",
         ProductFamilies = ["DemoClock"],
@@ -33,8 +34,8 @@ public class DemoClockPluginFactory : IPluginFactory
 }
 
 /// <summary>
-/// Starts Python in the venv PluginManager names (unless it runs already), installs the driver from the tarball beside
-/// this assembly, and builds the product and its view model.
+/// Starts Python in the venv PluginManager names (unless it runs already; a missing venv is made where PluginManager
+/// looks by default), installs the driver from the tarball beside this assembly, and builds the product and its view model.
 /// </summary>
 public class DemoClockPlugin(IEventAgg eventAggregator) : ProductPluginBase(eventAggregator)
 {
@@ -45,7 +46,13 @@ public class DemoClockPlugin(IEventAgg eventAggregator) : ProductPluginBase(even
     {
         base.Initialize(config);
         if (PyEnvironment.Current is null)
-            new PyEnvironment().InitializeVirtualEnvironment(config.PyenvPath!);
+        {
+            var env = new PyEnvironment();
+            if (Directory.Exists(config.PyenvPath))
+                env.InitializeRICBoxDevelopmentEnvironment(config.PyenvPath);
+            else
+                env.CreateRICBoxVirtualEnvironment(DemoClockPluginFactory.Name);
+        }
         PyEnvironment.Current!.InstallRICBoxPlugin(Path.GetDirectoryName(GetType().Assembly.Location)!, DemoClockPluginFactory.PythonPackage);
         _product = new DemoClockProduct(config.PartNumber!, config.HardwareRevision!);
         _productVM = new DemoClockProductVM();

@@ -1,4 +1,5 @@
 using System.Numerics;
+using JaldeVia.Core.Events;
 using JaldeVia.Core.IO;
 using JaldeVia.Core.Plugins;
 using JaldeVia.Core.Python;
@@ -32,6 +33,7 @@ public class DemoClockTests
         Assert.Contains(overview, o => o.Category == "Output" && o.Items.Any(i => i.Name == "Frequency" && i.Value == "25 MHz"));
         Assert.Contains($"Total: 2.45 mW", (string)clock.Plugin.Get("ProductPowerEstimateReport")!);
         Assert.StartsWith("https://", Assert.IsAssignableFrom<IDictionary<string, string>>(clock.Plugin.Get("ProductReference"))["DC100 datasheet"]);
+        Assert.Contains("XtraSerializer", (string)clock.Plugin.Get("DiagramXml")!);
 
         clock.Dispose();
 
@@ -317,7 +319,7 @@ public class DemoClockTests
     }
 
     /// <summary>Takes the last message of a type that the event aggregator delivers.</summary>
-    private class Subscriber<T> : JaldeVia.Core.Events.IHandleEvent<T>
+    private class Subscriber<T> : IHandleEvent<T>
     {
         public Subscriber() => DemoClock.Events.Subscribe(this);
 
