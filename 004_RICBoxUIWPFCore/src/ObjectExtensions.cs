@@ -1,5 +1,8 @@
-namespace RICBox.UI.WPF.Core.Plugins;
+namespace RICBox;
 
+/// <summary>
+/// In the root namespace, so every RICBox.* file sees it (004's wizard, 002's view models).
+/// </summary>
 public static class ObjectExtensions
 {
 	/// <summary>
