@@ -68,6 +68,9 @@ internal sealed class CommandAction : ICommand
     {
         _subject = subject;
         _methodName = methodName;
+        // The action target is inherited only once the element is in the tree: ask again then.
+        if (subject is FrameworkElement element)
+            element.Loaded += (s, e) => CommandManager.InvalidateRequerySuggested();
     }
 
     public event EventHandler? CanExecuteChanged
