@@ -71,8 +71,8 @@ namespace RICBox.UI.WPF.Core.Converters
         }
 
         /// <summary>
-        /// Parses decimal text only, so a hex string such as "0x1F" fails and the value is returned
-        /// unchanged.
+        /// Parses decimal text, except for a BigInteger target (a register cell), which also takes
+        /// hex ("0x1F" or "1F"); text that does not parse is returned unchanged.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -87,6 +87,20 @@ namespace RICBox.UI.WPF.Core.Converters
             else if (targetType == typeof(ulong) && ulong.TryParse(value.ToString(), out ulong v3))
             {
                 return v3;
+            }
+            else if (targetType == typeof(BigInteger))
+            {
+                var text = value.ToString()!.Trim();
+                var isHex = text.StartsWith("0x", StringComparison.OrdinalIgnoreCase);
+                if (!isHex && BigInteger.TryParse(text, out var v4))
+                {
+                    return v4;
+                }
+                // The leading 0 keeps a hex value with its top bit set positive.
+                if (BigInteger.TryParse("0" + (isHex ? text[2..] : text), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var v5))
+                {
+                    return v5;
+                }
             }
 
             return value;
