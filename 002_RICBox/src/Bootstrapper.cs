@@ -98,7 +98,8 @@ public class Bootstrapper : RICBoxBootstrapper<RootViewModel>,
             return new RbpacClient(serverUrl, null);
         });
 
-        services.AddDbContext<RICBoxDbContext>(RICBoxDbContextFactory.ConfigureDatabase);
+        // Transient, as the transient PackageService that takes it: each service gets its own context.
+        services.AddDbContext<RICBoxDbContext>(RICBoxDbContextFactory.ConfigureDatabase, ServiceLifetime.Transient);
 
     }
 
@@ -129,8 +130,8 @@ public class Bootstrapper : RICBoxBootstrapper<RootViewModel>,
 
     protected override void OnLaunch()
     {
-        // Runs before base.OnLaunch, so the preload window opens and closes ahead of the main
-        // window.
+        // Runs after Launch has shown the main window, so closing the preload window never
+        // closes the last window.
         PreloadDiagramResources();
         base.OnLaunch();
 
@@ -142,8 +143,9 @@ public class Bootstrapper : RICBoxBootstrapper<RootViewModel>,
         const string file_name = "settings.json";
         var path = fileSystem.Path.Join(DefaultPaths.RICBoxDataPath, file_name);
 
-        // Seeds an empty JSON object so the JSON file exists before Config.Net opens it;
-        // WriteAllText throws if the data folder does not exist.
+        // Seeds an empty JSON object so the JSON file exists before Config.Net opens it, in the
+        // data folder, which is created first.
+        fileSystem.Directory.CreateDirectory(DefaultPaths.RICBoxDataPath);
         if (!fileSystem.File.Exists(path))
         {
             fileSystem.File.WriteAllText(path, "{}");

@@ -15,7 +15,7 @@ public interface IPackageInstallerService
   /// <summary> See if there are any updates available for 'installed' applications. </summary>
   /// <param name="token"> Cancellation Token </param>
   /// <returns> List of tuples with the package id and the available version. </returns>
-  Task<List<(string, SemVersion)>> CheckForUpdatesAsync(CancellationToken token);
+  Task<List<(string PackageId, SemVersion NewVersion)>> CheckForUpdatesAsync(CancellationToken token);
 
   /// <summary> Install pending packages immediately </summary>
   void InstallNow();

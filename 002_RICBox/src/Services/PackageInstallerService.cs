@@ -38,7 +38,7 @@ public class PackageInstallerService : IPackageInstallerService, IHandleEvent<Sh
 	internal static readonly string UpdaterProcessName = "RICBox.Updater";
 	private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-	private Architecture CurrentArchitecture => Environment.Is64BitProcess ? Architecture.X64 : Architecture.X86;
+	private Architecture CurrentArchitecture => System.Environment.Is64BitProcess ? Architecture.x64 : Architecture.x86;
 	private bool _restartRICBox;
 	private TemporaryDirectory? _tempDir;
 
@@ -85,7 +85,7 @@ public class PackageInstallerService : IPackageInstallerService, IHandleEvent<Sh
 		}
 	}
 
-	public async Task<List<(string packageId, SemVersion newVersion)>> CheckForUpdatesAsync(CancellationToken token)
+	public async Task<List<(string PackageId, SemVersion NewVersion)>> CheckForUpdatesAsync(CancellationToken token)
 	{
 		var packagesWithUpdates = new List<(string packageId, SemVersion newVersion)>();
 		var client = _rbpacClientFactory();
@@ -286,7 +286,7 @@ public class PackageInstallerService : IPackageInstallerService, IHandleEvent<Sh
 			sb.AppendLine($"{pendingPackages.Count} package{pending} installed.");
 			sb.AppendLine($"{errorPackages.Count} package{errors} failure{errors}.");
 			sb.AppendLine();
-			sb.AppendJoin(Environment.NewLine, lines);
+			sb.AppendJoin(System.Environment.NewLine, lines);
 
 			_messageBoxService.ShowMessage(sb.ToString(), "RICBox Updates");
 		}
@@ -342,7 +342,7 @@ public class PackageInstallerService : IPackageInstallerService, IHandleEvent<Sh
 	private async Task VerifyRbpkgs(params string[] rbpkgPaths)
 	{
 		var verifier = new PackageSigner(_fileSystem);
-		var publicKeys = _publicKeyProvider.GetPublicKeys("rbpkg").Select(k => new PublicKeyProvider(k));
+		var publicKeys = _publicKeyProvider.GetPublicKeys("rbpkg").Select(k => new Rbpac.Packaging.Crypto.PublicKeyProvider(k));
 		var verificationFailed = await verifier.VerifyPackagesAsync(rbpkgPaths, publicKeys);
 
 		if (verificationFailed.Count != 0)
@@ -408,7 +408,7 @@ public class PackageInstallerService : IPackageInstallerService, IHandleEvent<Sh
 		}
 		else
 		{
-			tempUpdaterPath = Path.GetDirectoryName(Environment.ProcessPath)!;
+			tempUpdaterPath = Path.GetDirectoryName(System.Environment.ProcessPath)!;
 		}
 
 		Logger.Debug("Starting RICBox updater process");

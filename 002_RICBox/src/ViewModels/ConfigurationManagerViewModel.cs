@@ -138,7 +138,7 @@ public class ConfigurationManagerViewModel
         {
             _msgBoxService.ShowAlert(
                 "You cannot delete the current config." +
-                Environment.NewLine +
+                System.Environment.NewLine +
                 "Set another config as the current config and try again.",
                 "Cannot Delete Config");
 

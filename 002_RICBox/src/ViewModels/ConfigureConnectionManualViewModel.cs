@@ -53,7 +53,7 @@ namespace RICBox.ViewModels
         /// </summary>
         public async Task Connect()
         {
-            var settings = ConnectionSettings.New(SelectedAdapter!, SelectedProtocol!);
+            var settings = ConnectionSettings.New(SelectedAdapter!, SelectedProtocol.Value);
             if (settings != null)
             {
                 settings.AdapterSettings = AdapterSettings;
@@ -93,7 +93,7 @@ namespace RICBox.ViewModels
                 if (SetAndNotify(ref _selectedProtocol, value))
                 {
                     // A protocol change likewise discards edited ProtocolSettings.
-                    ProtocolSettings = RICBox.Core.ProtocolSettings.New(_selectedProtocol!);
+                    ProtocolSettings = RICBox.Core.ProtocolSettings.New(_selectedProtocol.Value);
                 }
             }
         }

@@ -29,9 +29,9 @@ namespace RICBox.ViewModels
             _manualViewModelFunc = manualViewModel;
         }
 
-        protected override void OnActivate()
+        protected override void OnInitialActivate()
         {
-            base.OnActivate();
+            base.OnInitialActivate();
 
             // Context is set by whoever opens this screen; it must be assigned before activation.
             if (Context == null)
@@ -53,8 +53,6 @@ namespace RICBox.ViewModels
             {
                 Items.Add(Context.GetCustomConnectionScreen());
             }
-            // Items are added on every activation, so activating this screen again adds another
-            // set of tabs.
             ActiveItem = Items.FirstOrDefault();
         }
 

@@ -62,7 +62,7 @@ namespace RICBox.ViewModels
             var installed = _productKeys.GetInstalledKeys();
             if (installed.Count > 0)
             {
-                InstalledGuids = string.Join(Environment.NewLine, installed.Select(x => x.ToString()));
+                InstalledGuids = string.Join(System.Environment.NewLine, installed.Select(x => x.ToString()));
             }
             else
             {

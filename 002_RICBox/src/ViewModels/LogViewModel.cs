@@ -86,7 +86,7 @@ namespace RICBox.ViewModels
 
         private string? GetCurrentLogFilename()
         {
-            if (Configure.GetTarget(LogTarget.Trace) is AsyncTargetWrapper asyncTargetWrapper)
+            if (Configure.GetTarget(LogTarget.File) is AsyncTargetWrapper asyncTargetWrapper)
             {
                 // The file name layout may contain date parts, so it is rendered against the
                 // current time to get today's file.

@@ -60,8 +60,8 @@ namespace RICBox.ViewModels
         protected override void OnActivate()
         {
             base.OnActivate();
-            // Runs on every activation and appends without clearing, so repeated activations add
-            // the wizard screen items again.
+            // Runs on every activation; the items are rebuilt from the context's current wizard screens.
+            WizardScreenMenuItems.Clear();
             var menuItems = Context.WizardScreenNames.Select(x => new WizardScreenMenuItem(x, GoToSpecificWizardScreen));
             WizardScreenMenuItems.AddRange(menuItems);
         }

@@ -140,8 +140,8 @@ namespace RICBox.ViewModels
             {
                 ProductPluginScreen.ControlPanel => ProductContainerSideBarViewModel.ControlPanelTabName,
                 ProductPluginScreen.PowerEstimate => ProductContainerSideBarViewModel.PowerEstimateTabName,
-                ProductPluginScreen.Configuration => ProductContainerSideBarViewModel.ConfigurationTabName,
-                ProductPluginScreen.Registers => ProductContainerSideBarViewModel.RegistersTabName,
+                ProductPluginScreen.ConfigurationView => ProductContainerSideBarViewModel.ConfigurationTabName,
+                ProductPluginScreen.RegisterView => ProductContainerSideBarViewModel.RegistersTabName,
                 ProductPluginScreen.BlockDiagram => ProductContainerSideBarViewModel.BlockDiagramTabName,
                 ProductPluginScreen.Wizard => ProductContainerSideBarViewModel.WizardTabName,
                 ProductPluginScreen.Custom => ProductContainerSideBarViewModel.CustomTabName,

@@ -106,7 +106,7 @@ namespace RICBox.ViewModels
             get
             {
                 if ( Context == null ) return 1;
-                if ( Context.HostConfiguration.RegisterViewWordSize != RegisterViewWordSize.TwoBytes )
+                if ( Context.HostConfiguration.RegisterViewWordSize != RegisterViewWordSize.TwoByte )
                     return 1;
                 return 2;
             }

@@ -13,6 +13,7 @@ using RICBox.Core;
 using RICBox.Core.Events;
 using RICBox.Events;
 using Stylet;
+using Execute = Stylet.Execute;
 
 public class RootViewModel : Conductor<IScreen>,
     INavigationControllerDelegate,

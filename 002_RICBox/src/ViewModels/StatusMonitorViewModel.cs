@@ -9,6 +9,7 @@ using RICBox.Core;
 using RICBox.Core.Events;
 using RICBox.UI.WPF.Core.Plugins;
 using Stylet;
+using Execute = Stylet.Execute;
 
 public class StatusMonitorViewModel : Screen,
     IRequireProductContext,

@@ -21,7 +21,7 @@ namespace RICBox.Views
         {
             // These handlers do nothing unless the DataContext is the search tab view model.
             if (sender is not ListBox listBox) return;
-            else if (listBox.DataContext is not ConfigurationSearchTabViewModel viewModel) return;
+            if (listBox.DataContext is not ConfigurationSearchTabViewModel viewModel) return;
 
             // Every key is marked handled, so the list's own key navigation never runs; Up and
             // Down move the current item here instead.
@@ -65,7 +65,7 @@ namespace RICBox.Views
         private void SearchHistoryListBox_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             if (sender is not ListBox listBox) return;
-            else if (listBox.DataContext is not ConfigurationSearchTabViewModel viewModel) return;
+            if (listBox.DataContext is not ConfigurationSearchTabViewModel viewModel) return;
             
             if (e.LeftButton == MouseButtonState.Pressed)
             {
@@ -92,7 +92,7 @@ namespace RICBox.Views
         private void SearchTextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (sender is not TextBox textBox) return;
-            else if (textBox.DataContext is not ConfigurationSearchTabViewModel viewModel) return;
+            if (textBox.DataContext is not ConfigurationSearchTabViewModel viewModel) return;
             
             if (e.Key == Key.Down)
             {

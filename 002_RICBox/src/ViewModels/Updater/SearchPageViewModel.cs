@@ -154,9 +154,9 @@ public class SearchPageViewModel : Conductor<PackageViewModel>.Collection.OneAct
     /// packages.
     /// </summary>
     public Architecture CurrentArchitecture =>
-        Environment.Is64BitProcess
-            ? Architecture.X64
-            : Architecture.X86;
+        System.Environment.Is64BitProcess
+            ? Architecture.x64
+            : Architecture.x86;
 
     public bool IsRbpacAvailable
     {

@@ -161,7 +161,7 @@ public class UpdaterContainerViewModel(
             return;
         }
 
-        var message = "Updates will be installed after all RICBox instances are closed." + Environment.NewLine
+        var message = "Updates will be installed after all RICBox instances are closed." + System.Environment.NewLine
                     + "Do you want to close RICBox and install updates now?";
 
         // The question is asked before queuing, but the answer is only acted on once queuing
@@ -247,8 +247,8 @@ public class UpdaterContainerViewModel(
             var list = exception.Data["packages"] as IEnumerable<string>;
             // The list is enumerated twice, once here for the count and once by the join below.
             var pluralized = list!.Count() > 1 ? "s" : string.Empty;
-            var packages = string.Join(Environment.NewLine, list);
-            messageBox.ShowError($"Package{pluralized} failed verification and cannot be installed:{Environment.NewLine}{packages}", $"Invalid Package{pluralized}");
+            var packages = string.Join(System.Environment.NewLine, list);
+            messageBox.ShowError($"Package{pluralized} failed verification and cannot be installed:{System.Environment.NewLine}{packages}", $"Invalid Package{pluralized}");
         }
         else
         {
