@@ -24,11 +24,12 @@ public class LoggingTests
         {
             Configure.ActivateDefaultConfig();
             var received = new List<string>();
-            EventHandler<LogEventInfo> handler = (_, e) => received.Add(e.FormattedMessage);
+            // Tests running in parallel log too, so only this test's logger counts.
+            EventHandler<LogEventInfo> handler = (_, e) => { if (e.LoggerName == nameof(LoggingTests)) received.Add(e.FormattedMessage); };
             Configure.AttachMemoryTargetHandler(handler);
-            LogManager.GetLogger("Test").Info("first");
+            LogManager.GetLogger(nameof(LoggingTests)).Info("first");
             Configure.DetachMemoryTargetHandler(handler);
-            LogManager.GetLogger("Test").Info("second");
+            LogManager.GetLogger(nameof(LoggingTests)).Info("second");
             var logFile = ((FileTarget)((AsyncTargetWrapper)Configure.GetTarget(LogTarget.File)).WrappedTarget).FileName.Render(LogEventInfo.CreateNullEvent());
             LogManager.Flush();
             Configure.ActivateTraceOnlyConfig();
