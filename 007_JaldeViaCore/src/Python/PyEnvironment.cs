@@ -21,8 +21,8 @@ public class PyEnvironment : IPyEnvironment, IDisposable
     /// keep the "pip-&lt;version&gt;-..." shape.
     /// </summary>
     public const string PipFilename = "pip-21.2.4-py3-none-any.whl";
-    public const string PythonLibZipFilename = "python39.zip";
-    public const string PythonDllFilename = "python39.dll";
+    public const string PythonLibZipFilename = "python311.zip";
+    public const string PythonDllFilename = "python311.dll";
 
     private readonly IFileSystem _fileSystem;
 
@@ -57,7 +57,7 @@ public class PyEnvironment : IPyEnvironment, IDisposable
     public System.Version MinPythonVersion { get; } = RICBoxPython.SupportedVersion;
 
     /// <summary>
-    /// Patch 99 lets any patch of the supported version (e.g. 3.9.x) pass the range check in LocatePython.
+    /// Patch 99 lets any patch of the supported version (e.g. 3.11.x) pass the range check in LocatePython.
     /// </summary>
     public System.Version MaxPythonVersion { get; } = new(RICBoxPython.SupportedVersion.Major, RICBoxPython.SupportedVersion.Minor, 99);
 

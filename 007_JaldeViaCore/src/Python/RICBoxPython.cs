@@ -8,8 +8,8 @@ namespace JaldeVia.Core.Python
   public static class RICBoxPython
   {
     public const string RICBOX_PYENV = "RICBOX_PYENV";
-    // pythonnet 3.2.1, the one NuGet serves, embeds Python 3.11 and later only; off Windows the host is pyenv's 3.11.
-    public static Version SupportedVersion { get; } = Util.Runtime.IsWindows ? new Version(3, 9) : new Version(3, 11);
+    // pythonnet 3.2.1, the one NuGet serves, embeds Python 3.11 and later only (no 3.9 ABI).
+    public static Version SupportedVersion { get; } = new Version(3, 11);
 
     /// <summary>
     /// With name "Foo" on x64 this gives "R_Foo-x64" under the Python environments folder.
