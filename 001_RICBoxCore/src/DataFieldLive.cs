@@ -33,9 +33,7 @@ namespace RICBox.Core
                 // IsDirty is cached instead of being read live; OnPropertyChanged is what keeps
                 // this copy up to date with Python.
                 IsDirty = PythonObject.GetAttrAsTAndDispose<bool>("is_dirty");
-                // Only fields of a device with an id carry "device_id"; DeviceId stays null otherwise.
-                if (PythonObject.HasAttr("device_id"))
-                    DeviceId = PythonObject.GetAttrAsTAndDispose<string>("device_id");
+                DeviceId = PythonObject.GetAttrAsTAndDispose<string>("device_id");
                 using (var definition = PythonObject.GetAttr("definition"))
                 {
                     DataType = (DataFieldValueType)definition.GetAttrAsTAndDispose<int>("data_type");

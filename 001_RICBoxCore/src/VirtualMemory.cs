@@ -134,16 +134,11 @@ namespace RICBox.Core
     }
 
     /// <summary>
-    /// The offset at which the memory's first register sits; 0 when the memory has no
-    /// "register_offset".
+    /// The offset at which the memory's first register sits.
     /// </summary>
     public int GetRegisterOffset(string memoryName = null)
     {
-      return Invoke(() =>
-      {
-        PyObject internalVirtualMemory = GetInternalVirtualMemory(memoryName);
-        return internalVirtualMemory.HasAttr("register_offset") ? internalVirtualMemory.GetAttrAsTAndDispose<int>("register_offset") : 0;
-      });
+      return Invoke(() => GetInternalVirtualMemory(memoryName).GetAttrAsTAndDispose<int>("register_offset"));
     }
 
     private readonly string _deviceId;
