@@ -16,14 +16,13 @@ namespace RICBox.Updater;
 /// <summary>
 /// The updater process that RICBox starts on exit when packages are queued. It serves
 /// <see cref="IRbpkgInstaller"/> on <see cref="RbpkgInstaller.PipeName"/>, and exits once the install run
-/// begun by Start has ended, or when no Start comes within <see cref="StartTimeout"/>.
+/// begun by Start has ended.
 /// </summary>
 public static class Program
 {
-    private static readonly TimeSpan StartTimeout = TimeSpan.FromMinutes(3);
     private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-    public static async Task<int> Main(string[] args)
+    public static async Task Main(string[] args)
     {
         Configure.ActivateDefaultConfig();
 
@@ -36,25 +35,12 @@ public static class Program
         using var stop = new CancellationTokenSource();
         _ = ServeAsync(served, stop.Token);
 
-        using var startTimeout = new CancellationTokenSource(StartTimeout);
-        while (!served.Started)
-        {
-            if (startTimeout.IsCancellationRequested)
-            {
-                Logger.Warn("No install was started, exiting");
-                LogManager.Shutdown();
-                return 1;
-            }
-            await Task.Delay(100);
-        }
-
-        while (installer.IsRunning)
+        while (!served.Started || installer.IsRunning)
             await Task.Delay(100);
 
         Logger.Info("Install run ended, exiting");
         stop.Cancel();
         LogManager.Shutdown();
-        return 0;
     }
 
     /// <summary>

@@ -9,7 +9,6 @@ public class PipeClient<TRequesting> : IDisposable where TRequesting : class
 {
     private readonly IPipeSerializer _serializer;
     private readonly NamedPipeClientStream _pipe;
-    private readonly SemaphoreSlim _callLock = new(1, 1);
     private Action<string> _logger = _ => { };
 
     public PipeClient(IPipeSerializer serializer, string pipeName)
@@ -53,28 +52,19 @@ public class PipeClient<TRequesting> : IDisposable where TRequesting : class
                 .ToArray(),
         };
 
-        await _callLock.WaitAsync(cancellationToken);
-        try
-        {
-            _logger($"Calling {request.Method}");
-            await PipeMessage.WriteAsync(_pipe, _serializer, request, cancellationToken);
-            PipeMessage response = await PipeMessage.ReadAsync(_pipe, _serializer, cancellationToken)
-                ?? throw new IOException($"The pipe closed before {request.Method} returned");
-            if (response.Error is not null)
-                throw new InvalidOperationException($"{request.Method} failed on the server: {response.Error}");
+        _logger($"Calling {request.Method}");
+        await PipeMessage.WriteAsync(_pipe, _serializer, request, cancellationToken);
+        PipeMessage response = await PipeMessage.ReadAsync(_pipe, _serializer, cancellationToken)
+            ?? throw new IOException($"The pipe closed before {request.Method} returned");
+        if (response.Error is not null)
+            throw new InvalidOperationException($"{request.Method} failed on the server: {response.Error}");
 
-            _logger($"{request.Method} returned");
-            return response.Result;
-        }
-        finally
-        {
-            _callLock.Release();
-        }
+        _logger($"{request.Method} returned");
+        return response.Result;
     }
 
     public void Dispose()
     {
         _pipe.Dispose();
-        _callLock.Dispose();
     }
 }

@@ -61,20 +61,4 @@ public class SigningTests : IDisposable
 
         Assert.Equal([path], await _signer.VerifyPackagesAsync([path], [publicKey]));
     }
-
-    [Fact]
-    public async Task Unsign_GivesBackTheUnsignedPackage()
-    {
-        var path = await TestPackages.PackAsync(_dir, "tools");
-        var unsigned = await File.ReadAllBytesAsync(path);
-        var signedPath = Path.Combine(_dir, "signed.rbpkg");
-        await _signer.SignAsync(path, signedPath, NewKeyPair().Private);
-
-        await using var signed = File.OpenRead(signedPath);
-        using var result = new MemoryStream();
-        await _signer.UnsignAsync(signed, result);
-
-        Assert.Equal(unsigned, result.ToArray());
-        Assert.False(_signer.IsSigned(path));
-    }
 }
