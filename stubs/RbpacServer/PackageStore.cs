@@ -1,7 +1,6 @@
 // Stand-in for the package server's storage: each published package is kept as
 // <id>.<version>.<arch>.rbpkg in the folder given on the command line (an .unlisted file beside it
 // marks it unlisted) and its rbspec is read with Rbpac.Packaging's PackageReader.
-using System.Collections.Concurrent;
 using Rbpac.Packaging;
 using Rbpac.Protocol.Models;
 using Semver;
@@ -12,9 +11,8 @@ public class PackageStore
 {
     private readonly string _folder;
     private readonly PackageReader _reader = new();
-    private readonly ConcurrentDictionary<string, long> _downloads = new();
 
-    private record Entry(Rbspec.MetadataContent Metadata, string Path, bool HasReadme, bool Listed, DateTime Published, long Downloads);
+    private record Entry(Rbspec.MetadataContent Metadata, string Path, bool HasReadme, bool Listed, DateTime Published);
 
     public PackageStore(string folder)
     {
@@ -44,12 +42,10 @@ public class PackageStore
                 Title = versions[0].Metadata.Title,
                 DatePublished = versions[0].Published,
                 Tags = versions[0].Metadata.Tags,
-                TotalDownloads = versions.Sum(e => e.Downloads),
                 Versions = versions.Select(e => new SearchVersionResult
                 {
                     Version = e.Metadata.Version,
                     Architecture = e.Metadata.Architecture,
-                    Downloads = e.Downloads,
                     Dependencies = Dependencies(e.Metadata)
                 }).ToList(),
                 Dependencies = Dependencies(versions[0].Metadata)
@@ -83,7 +79,6 @@ public class PackageStore
                 DatePublished = e.Published,
                 Dependencies = Dependencies(e.Metadata),
                 Tags = e.Metadata.Tags,
-                Downloads = e.Downloads,
                 HasReadme = e.HasReadme,
                 IsPrerelease = e.Metadata.Version.IsPrerelease,
                 Listed = e.Listed
@@ -104,15 +99,11 @@ public class PackageStore
     }
 
     /// <summary>
-    /// Counts a download and returns the package's path, or null if there is no such package.
+    /// The package's path, or null if there is no such package.
     /// </summary>
     public async Task<string?> OpenPackageAsync(string id, string version, Architecture architecture)
     {
-        if (await FindAsync(id, version, architecture) is not { } e) {
-            return null;
-        }
-        _downloads.AddOrUpdate(e.Path, 1, (_, count) => count + 1);
-        return e.Path;
+        return (await FindAsync(id, version, architecture))?.Path;
     }
 
     public async Task<Stream?> ReadEntryAsync(string id, string version, Architecture architecture, bool readme)
@@ -192,7 +183,7 @@ public class PackageStore
             await using var package = File.OpenRead(path);
             await using var readme = await _reader.GetReadmeStreamAsync(package, default);
             entries.Add(new Entry(spec.Metadata, path, readme != null, !File.Exists(path + ".unlisted"),
-                File.GetLastWriteTimeUtc(path), _downloads.GetValueOrDefault(path)));
+                File.GetLastWriteTimeUtc(path)));
         }
         return entries;
     }
