@@ -6,10 +6,7 @@ import shlex
 from ixtenor.datafields import BitSetLive
 from ixtenor.io.register_programmer import copy_register_to_virtual
 
-HELP = """match [TERM...] [--locked] [--nonreset] [--nonzero] [--notsaved]   fields whose name matches
-read FIELD           the field's value (read from the device when connected)
-write FIELD VALUE    sets the field (and writes its register when connected)
-help                 this text"""
+# Commands: match [TERM...] [--locked] [--nonreset] [--nonzero] [--notsaved], read FIELD, write FIELD VALUE.
 
 
 class CliInterpreter:
@@ -24,13 +21,10 @@ class CliInterpreter:
                 return ""
             command = getattr(self, "_" + words[0].lower(), None)
             if command is None:
-                return "unknown command %s; try help" % words[0]
+                return "unknown command %s" % words[0]
             return command(words[1:])
         except Exception as e:
             return "error: %s" % e
-
-    def _help(self, args):
-        return HELP
 
     def _match(self, args):
         """A table, NAME and VALUE, of the fields matching every term and flag; empty when none does."""

@@ -7,12 +7,6 @@ class SubGroup:
         self.fields = list(fields)
 
 
-class IndexedFieldGroup:
-    def __init__(self, name, indexed_fields):
-        self.name = name
-        self.indexed_fields = dict(indexed_fields)
-
-
 class Group:
     def __init__(self, name, fields, subgroups=(), indexed_field_groups=()):
         self.name = name

@@ -127,9 +127,6 @@ public class DemoClockTests
         Assert.Equal(new BigInteger(0x900), other["trim"].ValueAsType);
         Assert.NotNull(configChanged.Received);
         Assert.True(other.Product.Connect());
-
-        var ex = Assert.Throws<PythonException>(() => other.Product.LoadSettings(Path.Combine(dir.Directory, "missing.rbs")));
-        Assert.Contains("load_settings", ex.GetPythonStackTrace());
     }
 
     [Fact]

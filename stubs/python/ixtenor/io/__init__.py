@@ -1,40 +1,18 @@
 """Stand-in for ixtenor.io: device connections. Only the emulator is here; connection settings come from
-RICBox."""
-
-_ADAPTER_KEYS = ("adapter", "adaptername", "adaptersettings")
+RICBox as dicts."""
 
 
-def _norm(key):
-    return str(key).replace("_", "").lower()
-
-
-def _items(settings):
-    if isinstance(settings, dict):
-        return list(settings.items())
-    names = [n for n in dir(settings) if not n.startswith("_")]
-    items = []
-    for name in names:
-        try:
-            value = getattr(settings, name)
-        except Exception:
-            continue
-        if not callable(value):
-            items.append((name, value))
-    return items
-
-
-def settings_field(settings, name, depth=2):
-    """A field of connection settings given as a dict or an object (a .NET record too), looked for in nested
-    settings as well; snake_case and PascalCase names are the same."""
-    if settings is None or isinstance(settings, (str, int, float, bool)) or depth < 0:
-        return None
-    items = _items(settings)
+def settings_field(settings, name):
+    """A field of connection settings (a dict) or of an attached device (a dict or an object), looked for in
+    nested settings dicts as well."""
+    items = list(settings.items() if isinstance(settings, dict) else vars(settings).items()
+                 if hasattr(settings, "__dict__") else ())
     for key, value in items:
-        if _norm(key) == _norm(name):
+        if key == name:
             return value
     for key, value in items:
-        if isinstance(value, dict) or _norm(key).endswith("settings"):
-            found = settings_field(value, name, depth - 1)
+        if isinstance(value, dict):
+            found = settings_field(value, name)
             if found is not None:
                 return found
     return None
@@ -42,13 +20,8 @@ def settings_field(settings, name, depth=2):
 
 def is_settings_by_device(settings):
     """True for {device id: settings} (several devices), false for the settings of one device."""
-    return isinstance(settings, dict) and not any(_norm(k) in _ADAPTER_KEYS + ("protocol",) for k in settings)
+    return isinstance(settings, dict) and "adapter" not in settings
 
 
 def adapter_name(settings):
-    name = settings_field(settings, "adapter") or settings_field(settings, "adapter_name")
-    if name is None:
-        adapter = settings_field(settings, "adapter_settings")
-        name = type(adapter).__name__ if adapter is not None else None
-    name = str(name or "")
-    return name[:-len("Settings")] if name.endswith("Settings") else name
+    return str(settings_field(settings, "adapter") or "")

@@ -21,10 +21,6 @@ class AttachedI2cDevice(AttachedDevice):
         self.address = address
 
 
-class AttachedSpmiDevice(AttachedI2cDevice):
-    pass
-
-
 def probe(product):
     """The emulated chips of this product on the emulator's bus."""
     return [AttachedI2cDevice(address, adapter_name="Emulator", adapter_resource=resource,

@@ -4,7 +4,6 @@ import enum
 import re
 
 _UNITS = {"": 1, "k": 1e3, "m": 1e6, "g": 1e9}
-_TIME_UNITS = {"s": 1, "ms": 1e-3, "us": 1e-6, "ns": 1e-9}
 
 
 class Frequency:
@@ -25,29 +24,6 @@ class Frequency:
 
     def __hash__(self):
         return hash(self.hz)
-
-    def __str__(self):
-        return self.display()
-
-
-class Time:
-    def __init__(self, seconds):
-        self.seconds = float(seconds)
-
-    def display(self):
-        for unit, scale in (("s", 1), ("ms", 1e-3), ("us", 1e-6)):
-            if abs(self.seconds) >= scale:
-                return "%g %s" % (self.seconds / scale, unit)
-        return "%g ns" % (self.seconds / 1e-9)
-
-    def __eq__(self, other):
-        return isinstance(other, Time) and self.seconds == other.seconds
-
-    def __lt__(self, other):
-        return self.seconds < other.seconds
-
-    def __hash__(self):
-        return hash(self.seconds)
 
     def __str__(self):
         return self.display()
@@ -87,18 +63,13 @@ class DataType(enum.IntEnum):
             if not match:
                 raise ValueError("%s is not a frequency" % text)
             return Frequency(float(match.group(1)) * _UNITS[match.group(2).lower()])
-        if data_type == DataType.time:
-            match = re.fullmatch(r"([-+0-9.eE]+)\s*(s|ms|us|ns)?", text)
-            if not match:
-                raise ValueError("%s is not a time" % text)
-            return Time(float(match.group(1)) * _TIME_UNITS[match.group(2) or "s"])
         return text
 
 
 def display(value):
     if value is None:
         return ""
-    if isinstance(value, (Frequency, Time)):
+    if isinstance(value, Frequency):
         return value.display()
     return str(value)
 
