@@ -12,7 +12,6 @@ public enum MessageBoxResult
 public enum MessageBoxButton
 {
     OK = 0,
-    OKCancel = 1,
     YesNoCancel = 3,
     YesNo = 4
 }
