@@ -1,4 +1,4 @@
 using System.Windows;
 
-// The default style of DataFieldLiveCheckBox and the ResourceKeys templates are in Themes/Generic.xaml.
+// The default style of DataFieldLiveCheckBox is in Themes/Generic.xaml.
 [assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]

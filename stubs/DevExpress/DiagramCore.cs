@@ -71,33 +71,17 @@ public static class StandardContainers
 
 public abstract class ItemTool
 {
-    private readonly Func<string> _getName;
-
     protected ItemTool(string id, Func<string> getName)
     {
-        Id = id;
-        _getName = getName;
     }
-
-    public string Id { get; }
-
-    public string Name => _getName();
 }
 
 public class FactoryItemTool : ItemTool
 {
-    private readonly Func<IDiagramControl, IDiagramItem> _createItem;
-
     public FactoryItemTool(string id, Func<string> getName, Func<IDiagramControl, IDiagramItem> createItem, Size? defaultItemSize = null)
         : base(id, getName)
     {
-        _createItem = createItem;
-        DefaultItemSize = defaultItemSize;
     }
-
-    public Size? DefaultItemSize { get; }
-
-    public IDiagramItem CreateItem(IDiagramControl diagram) => _createItem(diagram);
 }
 
 public class DiagramStencil
@@ -107,14 +91,9 @@ public class DiagramStencil
     public DiagramStencil(string id, string name)
     {
         Id = id;
-        Name = name;
     }
 
     public string Id { get; }
-
-    public string Name { get; }
-
-    public IReadOnlyList<ItemTool> Tools => _tools;
 
     public void RegisterTool(ItemTool tool) => _tools.Add(tool);
 }
