@@ -310,6 +310,8 @@ public class RbpkgInstaller : IRbpkgInstaller
         // block.
         var rbpkgAssemblyLoadContext = new RbpacAssemblyLoadContext(packageOutputDirectory);
         Assembly assembly = rbpkgAssemblyLoadContext.LoadFromAssemblyPath(assemblyPath);
+        // Cake's working directory is the process's; it is set back before the temp directory goes.
+        var workingDirectory = Directory.GetCurrentDirectory();
 
         try
         {
@@ -339,6 +341,7 @@ public class RbpkgInstaller : IRbpkgInstaller
         }
         finally
         {
+            Directory.SetCurrentDirectory(workingDirectory);
             try
             {
                 rbpkgAssemblyLoadContext.Unload();

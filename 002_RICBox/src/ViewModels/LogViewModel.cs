@@ -40,7 +40,7 @@ namespace RICBox.ViewModels
 
         public async Task OpenLogFolder()
         {
-            // Null means the trace target is not an async-wrapped target; an empty string means
+            // Null means the file target (LogTarget.File) is not an async-wrapped target; an empty string means
             // the wrapped target is not a file target.
             string? logFilename = GetCurrentLogFilename();
 

@@ -23,15 +23,23 @@ public class UpdaterProcessTests : UpdaterTestData
     /// restarted RICBox does, ask InstallationInProgress on a new connection.
     /// </summary>
     [Fact]
-    public async Task Updater_InstallsTheQueuedPluginPackage_OverThePipe()
+    public async Task Updater_InstallsTheQueuedPackages_OverThePipe()
     {
         // The updater's RICBox data folder (DefaultPaths: ApplicationData, which is XDG_CONFIG_HOME here).
         var appData = Path.Combine(Dir, "appdata");
         var dataDir = Directory.CreateDirectory(Path.Combine(appData, "RICBox")).FullName;
         var pluginDir = RepoPath(Path.Combine("stubs", "ProductPlugin", "bin", Configuration, "net10.0"));
         var rbpkg = await PackAsync("RICBox.ProductPlugin", "1.0.0", pluginDir);
+        // A second package with its own RbpacMain (the plug-in's assembly) and one more file, installed in the same run.
+        var extraDir = Directory.CreateDirectory(Path.Combine(Dir, "extra")).FullName;
+        File.Copy(Path.Combine(pluginDir, "RICBox.ProductPlugin.dll"), Path.Combine(extraDir, "RICBox.ProductPlugin.dll"));
+        await File.WriteAllTextAsync(Path.Combine(extraDir, "extra.txt"), "extra");
+        var extra = await PackAsync("extra", "1.0.0", extraDir);
         using (var db = OpenDatabase(Path.Combine(dataDir, RICBoxDbContextFactory.DatabaseFileName)))
+        {
             await new PackageService(db, new FileSystem()).QueuePackageAsync(rbpkg);
+            await new PackageService(db, new FileSystem()).QueuePackageAsync(extra);
+        }
 
         var start = new ProcessStartInfo(RepoPath(Path.Combine("011_RICBoxUpdater", "bin", Configuration, "net10.0", "RICBox.Updater")))
         {
@@ -66,8 +74,9 @@ public class UpdaterProcessTests : UpdaterTestData
         Assert.True(seenInProgress);
         Assert.Equal(0, updater.ExitCode);
         using var check = OpenDatabase(Path.Combine(dataDir, RICBoxDbContextFactory.DatabaseFileName));
-        var package = Assert.Single(check.Packages);
-        Assert.Equal((PackageState.Pending, 0, ""), (package.State, package.ExitCode, package.ErrorMessage));
-        Assert.True(File.Exists(Path.Combine(dataDir, "plugins", "RICBox.ProductPlugin", "RICBox.ProductPlugin.dll")));
+        Assert.Equal(2, check.Packages.Count());
+        Assert.All(check.Packages, package => Assert.Equal((PackageState.Pending, 0, ""), (package.State, package.ExitCode, package.ErrorMessage)));
+        Assert.True(File.Exists(Path.Combine(dataDir, "plugins", "RICBox.ProductPlugin", "Diagrams", "main.xml")));
+        Assert.True(File.Exists(Path.Combine(dataDir, "plugins", "RICBox.ProductPlugin", "extra.txt")));
     }
 }
