@@ -1,11 +1,14 @@
 // Stand-in for a product plug-in from outside the repo: the .NET side of the DemoClock stand-in driver (stubs/python).
 using JaldeVia.Core.Events;
+using JaldeVia.Core.Logging;
 using JaldeVia.Core.Plugins;
 using JaldeVia.Core.Python;
 using Microsoft.Extensions.DependencyInjection;
+using NLog;
 using Python.Runtime;
 using RICBox.Core;
 using RICBox.Core.ViewModels;
+using System.IO;
 
 namespace RICBox.ProductPlugin;
 
@@ -35,12 +38,14 @@ public class DemoClockPluginFactory : IPluginFactory
 
 /// <summary>
 /// Starts Python in the venv PluginManager names (unless it runs already; a missing venv is made where PluginManager
-/// looks by default), installs the driver from the tarball beside this assembly, and builds the product and its view model.
+/// looks by default), installs the driver from the tarball beside this assembly, logs the driver's records under
+/// Configure.PythonLoggerName, and builds the product and its view model.
 /// </summary>
 public class DemoClockPlugin(IEventAgg eventAggregator) : ProductPluginBase(eventAggregator)
 {
     private DemoClockProduct? _product;
     private DemoClockProductVM? _productVM;
+    private PythonLogProvider? _pythonLog;
 
     public override void Initialize(ProductPluginConfig config)
     {
@@ -54,6 +59,8 @@ public class DemoClockPlugin(IEventAgg eventAggregator) : ProductPluginBase(even
                 env.CreateRICBoxVirtualEnvironment(DemoClockPluginFactory.Name);
         }
         PyEnvironment.Current!.InstallRICBoxPlugin(Path.GetDirectoryName(GetType().Assembly.Location)!, DemoClockPluginFactory.PythonPackage);
+        _pythonLog = new PythonLogProvider();
+        _pythonLog.LogEvent += LogManager.GetLogger(Configure.PythonLoggerName).Log;
         _product = new DemoClockProduct(config.PartNumber!, config.HardwareRevision!);
         _productVM = new DemoClockProductVM();
         _productVM.Initialize(_product);
@@ -62,18 +69,36 @@ public class DemoClockPlugin(IEventAgg eventAggregator) : ProductPluginBase(even
     public override object? Get(string name) => name switch
     {
         "ProductViewModel" => _productVM,
-        "ProductOverview" => _productVM?.Overview,
-        "ProductPowerEstimateReport" => _productVM?.PowerEstimate,
+        "ProductOverview" => GetOverview(),
+        "ProductPowerEstimateReport" => GetPowerEstimate(),
         "ProductReference" => _productVM?.References,
         "DriverInfo" => _productVM?.DriverInfo,
         "DiagramXml" => GetDiagramXml(),
+#if WINDOWS
+        "WizardScreen" => new DemoClockWizardViewModel(eventAggregator),
+        "WizardScreenNames" => DemoClockWizardViewModel.Pages.Select(page => page.DisplayName).ToList(),
+        "CustomScreen" => new DemoClockCustomViewModel(eventAggregator),
+#endif
         _ => null,
     };
+
+    private object? GetOverview()
+    {
+        _productVM?.RefreshOverview();
+        return _productVM?.Overview;
+    }
+
+    private string? GetPowerEstimate()
+    {
+        _productVM?.RefreshPowerEstimate();
+        return _productVM?.PowerEstimate;
+    }
 
     protected override void OnDispose()
     {
         _productVM?.Dispose();
         _product?.Dispose();
+        _pythonLog?.Dispose();
         base.OnDispose();
     }
 }

@@ -11,7 +11,7 @@ import tarfile
 import zipfile
 
 HERE = os.path.dirname(os.path.abspath(__file__))
-VERSION = "1.0.0"
+VERSION = "1.1.0"
 
 
 def wheel(package, requires=()):
@@ -49,7 +49,7 @@ def main(outdir):
     os.makedirs(outdir, exist_ok=True)
     tarball = os.path.join(outdir, "democlock-%s-%s.tar.gz" % (VERSION, platform_string()))
     with tarfile.open(tarball, "w:gz") as tar:
-        for name, data in (wheel("ixtenor"), wheel("democlock", ["ixtenor"])):
+        for name, data in (wheel("ixtenor"), wheel("democlock", ["ixtenor==" + VERSION])):
             entry = tarfile.TarInfo(name)
             entry.size = len(data)
             tar.addfile(entry, io.BytesIO(data))

@@ -1,3 +1,3 @@
 """Stand-in product driver for RICBox: DemoClock, a small clock generator built on the ixtenor stand-in."""
 
-__version__ = "1.0.0"
+__version__ = "1.1.0"

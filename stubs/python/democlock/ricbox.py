@@ -12,6 +12,7 @@ from ixtenor.views import ConfigurationView, Group, SubGroup
 PARTS = {"DC100": ("A", "B")}
 REFERENCE_HZ = 100e6
 MODES = {0: "Off", 1: "Normal", 2: "Low power", 3: "Bypass"}
+EXPORT_FORMATS = {0: "TEXT", 1: "AARDVARK"}
 
 CTRL = Register("CTRL", 0x00)
 DIV = Register("DIV", 0x01)
@@ -38,6 +39,11 @@ def _set_frequency(device, frequency):
     device.datafields["divider"]._set(round(REFERENCE_HZ / frequency.hz))
 
 
+def _set_export_format(device, value):
+    device.export_format = value
+    device.update()
+
+
 METADATA = [
     MetadataDefinition("output_enabled", DataType.bool, lambda d: bool(d.datafields["output_enable"].value_as_type),
                        lambda d, v: d.datafields["output_enable"]._set(int(v)), default=True, functional_area="Output"),
@@ -47,6 +53,11 @@ METADATA = [
     MetadataDefinition("pll_status", DataType.string,
                        lambda d: "Locked" if d.datafields["pll_locked"].value_as_type else "Unlocked",
                        functional_area="Status"),
+    MetadataDefinition("current_config", DataType.unsigned_int, lambda d: int(d.configs.current.id),
+                       lambda d, v: d.configs.select(v), functional_area="Configs", description="The current config"),
+    MetadataDefinition("export_writeall_format", DataType.unsigned_int, lambda d: getattr(d, "export_format", 0),
+                       _set_export_format, default=0, options=EXPORT_FORMATS, functional_area="Export",
+                       description="Form of the exported write all"),
 ]
 
 
@@ -61,6 +72,7 @@ class DemoClock(Product):
     version = __version__
     status_fields = ("pll_locked",)
     references = {"DC100 datasheet": "https://example.com/democlock/DC100.pdf"}
+    can_create_addendum = True
 
     def __init__(self, part_number, hardware_revision):
         register_map = RegisterMap([CTRL, DIV, STATUS, TRIM])
@@ -100,6 +112,30 @@ class DemoClock(Product):
         on = f["output_enabled"].value_as_type and mode != 0
         output_mw = 0.05 * f["output_frequency"].value_as_type.hz / 1e6 * (0.5 if mode == 2 else 1) if on else 0
         return "Core: 1.20 mW\nOutput: %.2f mW\nTotal: %.2f mW" % (output_mw, 1.2 + output_mw)
+
+    def export_writeall_using_metadata(self, filename):
+        """The write all sequence as I2C writes (register offset, then values) to the connected address, as an
+        Aardvark batch XML file when export_writeall_format is AARDVARK, else as text lines."""
+        address = (self._connection_settings or {}).get("address", self.default_address)
+        writes = [" ".join("%02X" % b for b in [offset] + values) for offset, values in self.device.writeall_sequence()]
+        if self.device.datafields["export_writeall_format"].value_as_type_display == "AARDVARK":
+            lines = (["<aardvark>"] + ['  <i2c_write addr="0x%02X" count="%d" radix="16">%s</i2c_write>'
+                                       % (address, len(w.split()), w) for w in writes] + ["</aardvark>"])
+        else:
+            lines = ["write 0x%02X %s" % (address, w) for w in writes]
+        with open(filename, "w") as file:
+            file.write("\n".join(lines) + "\n")
+
+    def create_addendum(self, filename):
+        """The datasheet addendum of this configuration: the part, the value of each field and of each register."""
+        device = self.device
+        lines = ["%s %s rev %s addendum" % (self.family, self.part_number, self.hardware_revision), ""]
+        lines += ["%s: %s" % (f.display_name, f.value_as_type_display) for f in device.datafields.values()
+                  if not f.definition.reserved]
+        lines += [""] + ["%s (0x%02X) = 0x%X" % (r.canonical_name, r.offset, device.read_register_vm(r))
+                         for r in device.register_map.registers]
+        with open(filename, "w") as file:
+            file.write("\n".join(lines) + "\n")
 
     @property
     def current_configuration_view(self):

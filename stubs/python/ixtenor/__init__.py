@@ -1,7 +1,7 @@
 """Stand-in for the ixtenor driver framework: the part of it that RICBox calls (see the README), over an
 emulated device instead of I2C/SPI adapters."""
 
-__version__ = "1.0.0"
+__version__ = "1.1.0"
 
 # Set by RICBox (Product.SetMode) before a product is built.
 IS_INTERNAL = False

@@ -35,21 +35,33 @@ class Configs:
         """One config holding the current values."""
         self._configs.clear()
         self._next_id = 1
-        self.current = None
-        self.create_config()
+        self.current = self.create_config()
 
     def find(self, id):
         return next((c for c in self._configs if c.id == str(id)), None)
 
+    def _values(self):
+        return self._device.virtual_memory.read(len(self._device.virtual_memory))
+
     def create_config(self):
-        """A new current config holding the current values; collection_changed is raised before it returns."""
-        config = Config(str(self._next_id), "Config %d" % self._next_id,
-                        self._device.virtual_memory.read(len(self._device.virtual_memory)))
+        """A new config holding the current values (the current config stays current); collection_changed is
+        raised before it returns."""
+        config = Config(str(self._next_id), "Config %d" % self._next_id, self._values())
         self._next_id += 1
         self._configs.append(config)
-        self.current = config
         self.collection_changed(self, (ADD, None, config))
         return config
+
+    def select(self, id):
+        """Makes a config current: the one current so far keeps the current values, and the config's own values are
+        written to the virtual memory."""
+        config = self.find(id)
+        if config is None:
+            raise KeyError("no config %s" % id)
+        if self.current is not None:
+            self.current.values = self._values()
+        self.current = config
+        self._device.virtual_memory.write(config.values, "config")
 
     def delete(self, id):
         config = self.find(id)

@@ -2,6 +2,7 @@
 programmer, and its connection."""
 
 from ixtenor import Event, NotConnectedError
+from ixtenor.configs import Configs
 from ixtenor.datafields import BitSetLive, DataFieldLiveMap, MetadataLive
 from ixtenor.diffs import DiffManager
 from ixtenor.io.register_programmer import RegisterProgrammer
@@ -18,6 +19,7 @@ class Device:
         self.connection = None
         self.updated = Event()
         self.virtual_memory = VirtualMemory(self.reset_values(), register_map.bytes_per_register)
+        self.configs = Configs(self)
         self.datafields = DataFieldLiveMap([BitSetLive(self, b) for r in register_map.registers for b in r.bitsets]
                                            + [MetadataLive(self, m) for m in metadata])
         self.violations = ViolationCollector()
@@ -83,8 +85,12 @@ class Device:
         self.connection.write(offset, values)
         self.device_read(offset, len(values))
 
+    def writeall_sequence(self):
+        """The writes of a write all: (offset, values) of every writable register of the virtual memory."""
+        return [(r.offset, self.virtual_memory.read_at_offset(r.offset, r.length))
+                for r in self.register_map.registers if not r.readonly]
+
     def writeall(self):
         """Writes every writable register of the virtual memory to the device."""
-        for register in self.register_map.registers:
-            if not register.readonly:
-                self.device_write(register.offset, self.virtual_memory.read_at_offset(register.offset, register.length))
+        for offset, values in self.writeall_sequence():
+            self.device_write(offset, values)

@@ -4,7 +4,6 @@ mediator and status monitor."""
 import logging
 
 from ixtenor import Event, NoAttachedDevicesError, to_int
-from ixtenor.configs import Configs
 from ixtenor.datafields import BitSetLive
 from ixtenor.io import adapter_name, emulator, is_settings_by_device, prober, settings_field
 from ixtenor.status import StatusMonitor
@@ -22,7 +21,7 @@ class Product:
         self.part_number = part_number
         self.hardware_revision = hardware_revision
         self.device = device
-        self.configs = Configs(device)
+        self.configs = device.configs
         self.ui = UiMediator()
         self.status_monitor = StatusMonitor(device, self.status_fields)
         self.config_load_complete = Event()
@@ -94,7 +93,7 @@ class Product:
                 self._connection_settings = {"adapter": "Emulator", "resource": resource, "address": int(address, 0)}
             elif name:
                 self.device.datafields[name]._set(int(value, 0))
+        self.configs.reset()
         for field in self.device.datafields.values():
             field._mark_saved()
-        self.configs.reset()
         self.config_load_complete()

@@ -7,6 +7,8 @@ using Xunit;
 
 namespace RICBox.Tests.JaldeViaCore;
 
+// NLog's configuration is global: not beside the product tests, which set it to see the driver's records.
+[Collection("Python")]
 public class LoggingTests
 {
     private class TempAppData(string path) : JaldeVia.Core.Environment, JaldeVia.Core.IEnvironment

@@ -1,8 +1,12 @@
 using System.Numerics;
+using System.Xml.Linq;
 using JaldeVia.Core.Events;
 using JaldeVia.Core.IO;
+using JaldeVia.Core.Logging;
 using JaldeVia.Core.Plugins;
 using JaldeVia.Core.Python;
+using NLog;
+using NLog.Targets;
 using Python.Runtime;
 using RICBox.Core;
 using RICBox.Core.Events;
@@ -26,14 +30,21 @@ public class DemoClockTests
         Assert.True(clock.Info.IsProductPlugin);
         Assert.Equal("democlock", clock.Info.Manifest.PythonPackage);
         Assert.Equal(System.Environment.GetEnvironmentVariable(RICBoxPython.RICBOX_PYENV), clock.Config.PyenvPath);
-        Assert.True(((PyEnvironment)PyEnvironment.Current!).IsPackageInstalled("democlock", new Version(1, 0, 0)));
-        Assert.Equal(9, clock.Product.DataFields.Count);
-        Assert.Equal("democlock 1.0.0", ((DriverInfo)clock.Plugin.Get("DriverInfo")!).DriverVersion);
+        Assert.True(((PyEnvironment)PyEnvironment.Current!).IsPackageInstalled("democlock", new Version(1, 1, 0)));
+        Assert.Equal(11, clock.Product.DataFields.Count);
+        Assert.Equal("democlock 1.1.0", ((DriverInfo)clock.Plugin.Get("DriverInfo")!).DriverVersion);
         var overview = Assert.IsAssignableFrom<IList<OverviewItemVM>>(clock.Plugin.Get("ProductOverview"));
         Assert.Contains(overview, o => o.Category == "Output" && o.Items.Any(i => i.Name == "Frequency" && i.Value == "25 MHz"));
         Assert.Contains($"Total: 2.45 mW", (string)clock.Plugin.Get("ProductPowerEstimateReport")!);
         Assert.StartsWith("https://", Assert.IsAssignableFrom<IDictionary<string, string>>(clock.Plugin.Get("ProductReference"))["DC100 datasheet"]);
         Assert.Contains("XtraSerializer", (string)clock.Plugin.Get("DiagramXml")!);
+
+        // The Overview and Power tabs ask again on each refresh and get the current values.
+        clock.Product.DataFieldMap["mode"].Value = "Low power";
+        clock.Product.DataFieldMap["output_frequency"].Value = "20 MHz";
+        overview = (IList<OverviewItemVM>)clock.Plugin.Get("ProductOverview")!;
+        Assert.Equal(["Enabled: True", "Mode: Low power", "Frequency: 20 MHz"], overview.Single(o => o.Category == "Output").Items.Select(i => $"{i.Name}: {i.Value}"));
+        Assert.Contains("Total: 1.70 mW", (string)clock.Plugin.Get("ProductPowerEstimateReport")!);
 
         clock.Dispose();
 
@@ -60,7 +71,18 @@ public class DemoClockTests
         Assert.False(clock.Product.Connect());
         Assert.Equal(["No devices found."], DemoClock.Messages);
 
-        Assert.True(clock.ConnectToNewChip());
+        // The driver's log records reach NLog's Python logger with their level.
+        var log = new MemoryTarget { Layout = "${level} ${message}" };
+        LogManager.Setup().LoadConfiguration(c => c.ForLogger(Configure.PythonLoggerName).WriteTo(log));
+        try
+        {
+            Assert.True(clock.ConnectToNewChip());
+        }
+        finally
+        {
+            LogManager.Configuration = null;
+        }
+        Assert.Contains(log.Logs, l => l.StartsWith("Info connected to DC100 at 0x"));
         clock.Product.Disconnect();
         Assert.False(clock.Product.IsConnected);
         Assert.True(clock.Product.Connect());
@@ -99,6 +121,15 @@ public class DemoClockTests
         Assert.Empty(clock.Product.GetCurrentDiffs());
         Assert.True(clock.Device.Diffs.Synchronized);
 
+        // Export write all: the same writes (register offset, then values), as text or, for AARDVARK, as XML.
+        using var dir = new TemporaryDirectory();
+        Assert.True(clock.Product.CanExportWriteAll);
+        clock.Product.ExportWriteAll(Path.Combine(dir.Directory, "writeall.txt"));
+        Assert.Equal(["00 03", "01 10", "03 00 08"], File.ReadAllLines(Path.Combine(dir.Directory, "writeall.txt")).Select(l => l.Split(" ", 3)[2]));
+        clock.Product.DataFieldMap["export_writeall_format"].Value = "AARDVARK";
+        clock.Product.ExportWriteAll(Path.Combine(dir.Directory, "writeall.xml"));
+        Assert.Equal(["00 03", "01 10", "03 00 08"], XDocument.Load(Path.Combine(dir.Directory, "writeall.xml")).Root!.Elements("i2c_write").Select(e => e.Value));
+
         clock.Device.VirtualMemory.WriteAtOffset(1, [5]);
         clock.Product.ReadAll();
         Assert.Equal(new BigInteger(16), clock["divider"].ValueAsType);
@@ -118,8 +149,12 @@ public class DemoClockTests
         clock.Product.SaveSettings(file);
 
         Assert.False(clock.Product.IsDirty);
+        Assert.True(clock.Product.CanCreateAddendum);
+        clock.Product.CreateAddendum(Path.Combine(dir.Directory, "addendum.txt"));
+        var addendum = File.ReadAllLines(Path.Combine(dir.Directory, "addendum.txt"));
+        Assert.Equal(("DemoClock DC100 rev A addendum", true, true), (addendum[0], addendum.Contains("Trim: 2304"), addendum.Contains("TRIM (0x03) = 0x900")));
         var header = SettingsFile.Open(file).Header;
-        Assert.Equal(("DemoClock", "DC100", "A", new Version(1, 0, 0)), (header.ProductFamily, header.PartNumber, header.HardwareRevision, header.Version));
+        Assert.Equal(("DemoClock", "DC100", "A", new Version(1, 1, 0)), (header.ProductFamily, header.PartNumber, header.HardwareRevision, header.Version));
 
         using var other = new DemoClock();
         var configChanged = new Subscriber<ConfigChanged>();
@@ -262,7 +297,22 @@ public class DemoClockTests
         var config = configs.CreateConfig();
         config.Name = "Fast";
 
-        Assert.Equal((2, "Fast"), (configs.Count, configs.Current.Name));
+        Assert.Equal((2, "Fast", "Config 1"), (configs.Count, config.Name, configs.Current.Name));
+
+        // Set current goes through the current_config field (the cards follow its ValueAsType); each config keeps its own values.
+        var currentConfig = clock.Product.DataFieldMap["current_config"];
+        var changes = new List<string?>();
+        currentConfig.PropertyChanged += (_, e) => changes.Add(e.PropertyName);
+        currentConfig.SetAndLock(config.Id);
+        Assert.Equal(("Fast", config.Id), (configs.Current.Name, currentConfig.ValueAsType.ToString()));
+        Assert.Contains(nameof(IDataFieldLiveVM.ValueAsType), changes);
+        clock["divider"].SetAndLock(new BigInteger(10));
+        currentConfig.SetAndLock("1");
+        Assert.Equal(("Config 1", new BigInteger(4)), (configs.Current.Name, clock["divider"].ValueAsType));
+        currentConfig.SetAndLock(config.Id);
+        Assert.Equal(new BigInteger(10), clock["divider"].ValueAsType);
+
+        currentConfig.SetAndLock("1");
         Assert.True(configs.DeleteConfig(config.Id));
         Assert.False(configs.DeleteConfig("nope"));
         Assert.Equal(["Config 1"], configs.Select(c => c.Name));
