@@ -37,8 +37,9 @@ public class UpdaterProcessTests : UpdaterTestData
         var extra = await PackAsync("extra", "1.0.0", extraDir);
         using (var db = OpenDatabase(Path.Combine(dataDir, RICBoxDbContextFactory.DatabaseFileName)))
         {
-            await new PackageService(db, new FileSystem()).QueuePackageAsync(rbpkg);
-            await new PackageService(db, new FileSystem()).QueuePackageAsync(extra);
+            var packages = new PackageService(db, new FileSystem());
+            await packages.QueuePackageAsync(rbpkg);
+            await packages.QueuePackageAsync(extra);
         }
 
         var start = new ProcessStartInfo(RepoPath(Path.Combine("011_RICBoxUpdater", "bin", Configuration, "net10.0", "RICBox.Updater")))
