@@ -2,6 +2,7 @@ using Google.Protobuf;
 using Grpc.Core;
 using NLog;
 using JaldeVia.Core.Plugins;
+using System.Collections.Concurrent;
 using System.ComponentModel;
 using Ixtenor.Ipc.Generated.Device;
 using Ixtenor.Ipc.Generated.Product;
@@ -24,7 +25,7 @@ namespace RICBox.Ipc
         private readonly CancellationTokenSource _backgroundCts;
         private readonly Task _heartbeatTask;
         private readonly Task _logTask;
-        private readonly Dictionary<string, Action<IProduct, object?>> _eventHandlers;
+        private readonly ConcurrentDictionary<string, Action<IProduct, object?>> _eventHandlers;
         private readonly CountdownEvent _setupEvent;
 
         public event EventHandler? ConfigChanged;
@@ -51,7 +52,7 @@ namespace RICBox.Ipc
         {
             _ipcCts = new CancellationTokenSource();
             _backgroundCts = new CancellationTokenSource();
-            _eventHandlers = new Dictionary<string, Action<IProduct, object?>>();
+            _eventHandlers = new ConcurrentDictionary<string, Action<IProduct, object?>>();
             _setupEvent = new CountdownEvent(0);
 
             Id = Guid.NewGuid().ToString("N");
@@ -70,8 +71,8 @@ namespace RICBox.Ipc
 
                 // two things to setup, the log task and the watchdog task
                 _setupEvent.Reset(2);
-                _heartbeatTask = CreateHeartbeatTask(_state, _setupEvent, _backgroundCts.Token);
-                _logTask = CreateLogTask(_state, channelProvider.PythonLoggerSlug, _setupEvent, _backgroundCts.Token);
+                _heartbeatTask = CreateHeartbeatTask(_state, _setupEvent, _backgroundCts.Token).Unwrap();
+                _logTask = CreateLogTask(_state, channelProvider.PythonLoggerSlug, _setupEvent, _backgroundCts.Token).Unwrap();
                 // Blocks for up to one minute until both streaming calls have been opened and have
                 // signalled. The return value is ignored, so a timeout lets construction continue
                 // regardless.
@@ -158,8 +159,7 @@ namespace RICBox.Ipc
             _backgroundCts?.Cancel();
             _backgroundCts?.Dispose();
 
-            // Waits only for the outer StartNew task, which completes when the lambda first
-            // yields, not when the stream loop has actually ended.
+            // The fields hold the unwrapped inner tasks, so these wait until the stream loops end.
             _heartbeatTask.GetAwaiter().GetResult();
             _logTask.GetAwaiter().GetResult();
 
@@ -175,9 +175,8 @@ namespace RICBox.Ipc
             CountdownEvent setupEvent,
             CancellationToken token)
         {
-            // StartNew with an async lambda returns a Task<Task>. Awaiting the outer task in
-            // Dispose only waits until the lambda reaches its first await, not until the stream
-            // loop has exited.
+            // StartNew with an async lambda returns a Task<Task>; the constructor unwraps it so
+            // Dispose waits until the stream loop has exited.
             return Task.Factory.StartNew(async () =>
             {
                 var ricboxLogger = LogManager.GetCurrentClassLogger();
@@ -227,8 +226,8 @@ namespace RICBox.Ipc
             // not be available, fallback to the python console logger
             if (!state.AppClient.GetType().GetMethods().Where(m => m.Name == "Log").Any())
             {
-                // When the Log method is absent, this task never signals the setup event, so the
-                // constructor's wait ends only on its one-minute timeout.
+                // There is no log stream to open, so its setup count is signalled at once.
+                setupEvent.Signal();
                 return Task.Run<Task>(() =>
                 {
                     return Task.CompletedTask;
@@ -256,7 +255,7 @@ namespace RICBox.Ipc
                             "WARNING" => LogLevel.Warn,
                             "ERROR" => LogLevel.Error,
                             "CRITICAL" => LogLevel.Fatal,
-                            _ => throw new ArgumentException("Unhandled log level")
+                            _ => LogLevel.Info
                         };
                         PythonException? exception = null;
                         if (message.Exception is not null)
@@ -318,7 +317,7 @@ namespace RICBox.Ipc
             {
                 return;
             }
-            _eventHandlers.Add(key, handler);
+            _eventHandlers.TryAdd(key, handler);
         }
 
         private void HandleEvent(string key, object? args)
@@ -365,9 +364,7 @@ namespace RICBox.Ipc
                     // trailing bytes beyond a multiple of 4 are dropped from the array size. For
                     // example, a 10-byte payload gives 2 words.
                     var rawData = new uint[data.VirtualMemoryChanged.Data.Length / 4];
-                    // Copies the full byte length, so a payload whose length is not a multiple of
-                    // 4 would overrun the 2-word array from the example above and throw.
-                    Buffer.BlockCopy(data.VirtualMemoryChanged.Data.ToByteArray(), 0, rawData, 0, data.VirtualMemoryChanged.Data.Length);
+                    Buffer.BlockCopy(data.VirtualMemoryChanged.Data.ToByteArray(), 0, rawData, 0, rawData.Length * 4);
                     // Each 32-bit word is widened to ulong because the event args carry ulong
                     // values; the numeric values are unchanged.
                     var clipped = rawData.Select(x => (ulong)x).ToArray();
