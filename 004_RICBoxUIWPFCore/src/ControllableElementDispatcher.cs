@@ -257,6 +257,8 @@ public class ControllableElementDispatcher
 
 	private void ChangeConnectorEnabledState(DiagramItem diagramItem, bool isEnabled)
 	{
+		diagramItem.IsEnabled = isEnabled;
+
 		// The cast throws if a connector is not a DiagramConnector.
 		foreach (DiagramConnector connector in diagramItem.IncomingConnectors.Concat(diagramItem.OutgoingConnectors))
 		{

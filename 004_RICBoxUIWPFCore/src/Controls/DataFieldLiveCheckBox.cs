@@ -48,12 +48,13 @@ namespace RICBox.UI.WPF.Core.Controls
                 _productPluginContext = RICBoxVisualTree.FindProductPluginContext(this);
             }
 
-            // The host setting applies only while ShowLockButton has never changed, so a value set
-            // in XAML wins.
-            if (_productPluginContext != null && !_showLockButtonOverridden)
+            // The host setting applies only while ShowLockButton has never been set, so a value set
+            // in XAML wins, even one equal to the default.
+            if (_productPluginContext != null && !_showLockButtonOverridden
+                && DependencyPropertyHelper.GetValueSource(this, ShowLockButtonProperty).BaseValueSource == BaseValueSource.Default)
             {
-                // Setting this fires the change callback, so the host value is also applied at
-                // most once.
+                // Setting this gives the property a value of its own, so the host value is also
+                // applied at most once.
                 ShowLockButton = !_productPluginContext.HostConfiguration.HideLockButtons;
             }
         }

@@ -49,8 +49,8 @@ namespace RICBox.UI.WPF.Core.Converters
                 case string s:
                     return HandleString(s);
                 default:
-                    // A null value throws here.
-                    return value.ToString();
+                    // A null value shows as empty text.
+                    return value?.ToString() ?? string.Empty;
             }
 
             string HandleString(string s)

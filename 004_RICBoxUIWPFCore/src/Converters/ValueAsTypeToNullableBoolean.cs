@@ -26,9 +26,14 @@ namespace RICBox.UI.WPF.Core.Converters
         {
             if (targetType == typeof(BigInteger))
             {
-                // Only a BigInteger target gets a BigInteger; every other target gets an int 1 or
-                // 0, so a long or ulong source receives an int.
+                // Only a BigInteger target gets a BigInteger; a long or ulong target gets 1 or 0 of
+                // its own type, and every other target an int 1 or 0.
                 return value is bool t ? (t ? new BigInteger(1) : new BigInteger(0)) : null;
+            }
+
+            if (targetType == typeof(long) || targetType == typeof(ulong))
+            {
+                return value is bool t3 ? System.Convert.ChangeType(t3 ? 1 : 0, targetType) : null;
             }
 
             return value is bool t2 ? (t2 ? 1 : 0) : null;

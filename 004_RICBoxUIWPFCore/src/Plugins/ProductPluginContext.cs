@@ -151,15 +151,15 @@ namespace RICBox.UI.WPF.Core.Plugins
                     Source = Product.Violations,
                 };
                 _errorViolations.Filter += ErrorViolations_Filter;
+
+                // Raised once the views exist, so bindings read them rather than null.
+                RaisePropertyChanged(() => WarningViolations);
+                RaisePropertyChanged(() => ErrorViolations);
             });
 
             // A Reset is faked so the counts are correct before the collection first changes;
             // passing the collection as sender is what lets the handler count it.
             Violations_CollectionChanged(Product.Violations, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-            // These notifications can fire before the queued UI work has created the views, in
-            // which case bindings read null.
-            RaisePropertyChanged(() => WarningViolations);
-            RaisePropertyChanged(() => ErrorViolations);
         }
 
         private void UnhookViolations()

@@ -213,14 +213,12 @@ namespace RICBox.UI.WPF.Core.Services
                     throw new PluginLoadException($"Error instantiating product plugin for {config}");
                 }
 
-                // This is set before the context is built. If Initialize or Refresh then throws,
-                // the catch block still reports failure through the exception, but success stays
-                // true.
-                success = true;
-
                 var ctx = new ProductPluginContext(config, instance, _dispatcher);
                 ctx.Initialize();
                 ctx.Refresh();
+
+                // Set only after Initialize and Refresh, so a failure there is reported as one.
+                success = true;
 
                 if(ctx.DriverInfo is not null)
                 {
@@ -307,10 +305,19 @@ namespace RICBox.UI.WPF.Core.Services
             var pluginForSettingsFile = LoadProductPlugin(config);
 
             /* Load settings file for requested plugin type */
-            pluginForSettingsFile.Product.LoadSettings(settingsFilename);
+            try
+            {
+                pluginForSettingsFile.Product.LoadSettings(settingsFilename);
+            }
+            catch
+            {
+                // The caller never gets the context, so the started plugin is stopped here.
+                _pluginManager.StopPlugin(pluginForSettingsFile.Instance);
+                pluginForSettingsFile.Dispose();
+                throw;
+            }
 
-            // Set only after LoadSettings succeeds. If LoadSettings throws, the plugin stays
-            // loaded and is not stopped here.
+            // Set only after LoadSettings succeeds.
             pluginForSettingsFile.CurrentSettingsFilename = settingsFilename;
 
             return pluginForSettingsFile;
