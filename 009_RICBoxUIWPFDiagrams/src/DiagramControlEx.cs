@@ -95,22 +95,22 @@ namespace RICBox.UI.WPF.Diagrams
 		}
 
 		/// <summary>
-		/// Requests may arrive off the UI thread. The name is looked up immediately, but elements
-		/// are touched only inside the dispatcher callback.
+		/// Requests may arrive off the UI thread. The name is looked up and elements are touched
+		/// only inside the dispatcher callback, on the thread that registers them.
 		/// </summary>
 		public void Handle(UiMediatorRequest e)
 		{
-			// Names with no registered element are ignored silently.
-			if (_controllableElements.TryGetValue(e.Name, out var element))
+			this.Dispatcher.InvokeAsync(() =>
 			{
-				this.Dispatcher.InvokeAsync(() =>
+				// Names with no registered element are ignored silently.
+				if (_controllableElements.TryGetValue(e.Name, out var element))
 				{
 					foreach (var visualElement in element)
 					{
 						_elementDispatcher.Dispatch(visualElement, e.Kind, e.Value);
 					}
-				});
-			}
+				}
+			});
 		}
 
 		public void Handle(PluginUnloading<ProductPluginContext, IProductPlugin> e)
@@ -159,7 +159,8 @@ namespace RICBox.UI.WPF.Diagrams
 		{
 			ArgumentNullException.ThrowIfNull(element);
 
-			var elementName = Helpers.GetElementName(this, element);
+			// The name it was registered under, which a later name change does not alter.
+			var elementName = _controllableElements.FirstOrDefault(x => x.Value.Contains(element as DiagramItem)).Key ?? string.Empty;
 
 			if (element is DiagramItem visualElement &&
 				_controllableElements.TryGetValue(elementName, out var elements) &&
@@ -314,6 +315,10 @@ namespace RICBox.UI.WPF.Diagrams
 					control.ClearDiagram();
 					return;
 				}
+
+				// Clearing unsubscribed it; a loaded control takes requests for the new diagram again.
+				if (control.IsLoaded)
+					EventAggregator.Subscribe(control);
 
 				control.LoadDiagramFromXml(xml);
 			}

@@ -40,13 +40,13 @@ public abstract class RICBoxDiagramShape : DiagramShape, INotifyPropertyChanged,
     }
 
     /// <summary>
-    /// The same name test as attach is used; if ElementName changes while attached, a different
-    /// name is tested here.
+    /// No name test: the element is unregistered under the name it was registered with, even if
+    /// ElementName changed or was cleared while attached.
     /// </summary>
     protected override void OnDetached(DiagramControl diagram)
     {
         base.OnDetached(diagram);
-        if (diagram is DiagramControlEx diagram1 && !string.IsNullOrWhiteSpace(Helpers.GetElementName(diagram, this)))
+        if (diagram is DiagramControlEx diagram1)
             diagram1.UnregisterControllableElement(this);
     }
 

@@ -53,16 +53,19 @@ namespace RICBox.UI.WPF.Diagrams.Views
             {
                 var bounds = diagramView.Diagram.Controller.ItemsBounds;
                 var screen = System.Windows.Forms.Screen.FromHandle(new WindowInteropHelper(this).Handle);
-                int maxWidth = (int)(0.8 * screen.Bounds.Width);
-                int maxHeight = (int)(0.8 * screen.Bounds.Height);
+                // The screen bounds are in pixels; the window's size and position in
+                // device-independent units.
+                var dpi = System.Windows.Media.VisualTreeHelper.GetDpi(this);
+                int maxWidth = (int)(0.8 * screen.Bounds.Width / dpi.DpiScaleX);
+                int maxHeight = (int)(0.8 * screen.Bounds.Height / dpi.DpiScaleY);
                 double w = bounds.Width + 100;
                 double h = bounds.Height + 100;
                 Width = Math.Min(w, maxWidth);
                 Height = Math.Min(h, maxHeight);
-                // Centering uses ActualWidth and ActualHeight, which may still hold the previous
-                // layout size rather than the values just assigned.
-                Left = screen.Bounds.Left + (screen.Bounds.Width - ActualWidth) / 2;
-                Top = screen.Bounds.Top + (screen.Bounds.Height - ActualHeight) / 2;
+                // Centering uses the size just assigned; ActualWidth and ActualHeight may still hold
+                // the previous layout size.
+                Left = screen.Bounds.Left / dpi.DpiScaleX + (screen.Bounds.Width / dpi.DpiScaleX - Width) / 2;
+                Top = screen.Bounds.Top / dpi.DpiScaleY + (screen.Bounds.Height / dpi.DpiScaleY - Height) / 2;
             }
         }
     }
