@@ -103,6 +103,7 @@ namespace RICBox.Core
 
       _cts?.Cancel();
       _pollingThread?.Join();
+      _cts?.Dispose();
       IsRunning = false;
     }
 
@@ -126,7 +127,7 @@ namespace RICBox.Core
     {
       // The semaphore is never released, so Wait serves only as a sleep that cancellation can cut
       // short.
-      using var locker = new SemaphoreSlim(1, 1);
+      using var locker = new SemaphoreSlim(0, 1);
       var timer = Stopwatch.StartNew();
       try
       {
@@ -161,10 +162,6 @@ namespace RICBox.Core
         // Any other error ends polling after it is logged, but IsRunning stays true until Stop is
         // called.
         _log.Debug(ex, $"Error polling the status monitor: {ex.Message}");
-      }
-      finally
-      {
-        _cts?.Dispose();
       }
     }
     private CancellationTokenSource? _cts;

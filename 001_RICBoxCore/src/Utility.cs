@@ -44,8 +44,8 @@ except:
 
     public static Task<(T value, bool success)> ConvertToDataTypeAsync<T>(string input, DataFieldValueType dataType)
     {
-      // This returns a null Task rather than a completed one, so awaiting it throws.
-      if (PyEnvironment.Current is null) return null;
+      // Without Python the conversion fails: a completed task with success false, as ConvertToDataType gives.
+      if (PyEnvironment.Current is null) return Task.FromResult(default((T, bool)));
 
       return Task.Run(() => 
       {

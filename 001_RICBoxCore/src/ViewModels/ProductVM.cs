@@ -346,7 +346,7 @@ public abstract class ProductVM : ViewModelBase,
         {
             Overview.Clear();
             // Each entry is "name:value". Only the first colon separates the name; later parts are
-            // joined without the colons, so "Freq: 10:20" gives the value "1020". Entries without
+            // joined with their colons, so "Time: 10:20" gives the value "10:20". Entries without
             // a colon are skipped.
             foreach ((var cat, var items) in Product.Overview)
             {
@@ -362,7 +362,7 @@ public abstract class ProductVM : ViewModelBase,
                             new OverviewItemPair()
                             {
                                 Name = vp_split[0].Trim(),
-                                Value = String.Join("",
+                                Value = String.Join(":",
                                             vp_split[1..])
                                         .Trim()
                             }
@@ -396,12 +396,11 @@ public abstract class ProductVM : ViewModelBase,
 
     private void DataFieldLiveVM_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        if (sender is IDataFieldLiveVM vm && e.PropertyName == "IsDirty")
+        if (sender is IDataFieldLiveVM && e.PropertyName == "IsDirty")
         {
-            var isdirty = vm.IsDirty;
-            // The product's dirty flag follows the most recently changed field rather than all
-            // fields. A field turning clean therefore clears the flag, even if other fields are
-            // still dirty.
+            // The product is dirty while any field is, so a field turning clean clears the flag
+            // only when no other field is still dirty.
+            var isdirty = DataFields.Any(f => f.IsDirty);
             if(IsDirty != isdirty)
             {
                 IsDirty = isdirty;

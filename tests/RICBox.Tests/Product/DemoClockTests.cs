@@ -165,6 +165,18 @@ public class DemoClockTests
     }
 
     [Fact]
+    public void Product_StaysDirty_WhenOneFieldTurnsCleanAndAnotherIsDirty()
+    {
+        using var clock = new DemoClock();
+        clock["trim"].SetAndLock(new BigInteger(0x900));
+        clock["divider"].SetAndLock(new BigInteger(16));
+
+        clock["divider"].SetAndLock(new BigInteger(4));
+
+        Assert.True(clock.Product.IsDirty);
+    }
+
+    [Fact]
     public void DataField_SetsLocksAndUnlocks_WithOptionsAndTypedValues()
     {
         using var clock = new DemoClock();
@@ -271,6 +283,20 @@ public class DemoClockTests
     }
 
     [Fact]
+    public void ViolationCollectorVM_ShowsTheViolationsItsCollectorAlreadyHolds()
+    {
+        using var clock = new DemoClock();
+        clock["divider"].SetAndLock(new BigInteger(0));
+
+        var violations = new ViolationCollectorVM(clock.Device.Violations, clock.Product.DataFieldMap);
+
+        Assert.Equal(["divider", "output_frequency"], violations.Violations.Select(v => v.DataField.CanonicalName).Order());
+        clock["divider"].SetAndLock(new BigInteger(4));
+        Assert.Empty(violations.Violations);
+        violations.Cleanup();
+    }
+
+    [Fact]
     public void StatusMonitor_PollsItsFieldsFromTheDevice()
     {
         using var clock = new DemoClock();
@@ -286,6 +312,28 @@ public class DemoClockTests
         Assert.Equal(new[] { ("pll_locked", "1"), ("divider", "4") }, frame!.Frames[""]);
         monitor.RemoveField("divider");
         Assert.Equal(["pll_locked"], monitor.Fields);
+    }
+
+    [Fact]
+    public void StatusMonitor_Stops_AfterAFailedPoll()
+    {
+        using var clock = new DemoClock();
+        var monitor = clock.Product.StatusMonitor;
+        var log = new MemoryTarget { Layout = "${message}" };
+        LogManager.Setup().LoadConfiguration(c => c.ForLogger(typeof(StatusMonitor).FullName).WriteTo(log));
+        try
+        {
+            // Not connected: the first poll fails and polling ends.
+            monitor.Start(1);
+            Assert.True(SpinWait.SpinUntil(() => log.Logs.Count > 0, 5000));
+        }
+        finally
+        {
+            LogManager.Configuration = null;
+        }
+
+        monitor.Stop();
+        Assert.False(monitor.IsRunning);
     }
 
     [Fact]
