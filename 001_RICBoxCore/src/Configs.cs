@@ -105,6 +105,7 @@ namespace RICBox.Core
                     // no event will remove it.
                     var indexBeingRemoved = _configs.IndexOf(config);
                     _configs.RemoveAt(indexBeingRemoved);
+                    config.Dispose();
                 }
 
                 return true;
@@ -178,8 +179,8 @@ namespace RICBox.Core
                     oldItem = _configs.FirstOrDefault(x => x.Id == oldItemId);
                     if (oldItem != null)
                     {
-                        // The removed wrapper is not disposed here.
                         _configs.Remove(oldItem);
+                        oldItem.Dispose();
                     }
                 }
             });

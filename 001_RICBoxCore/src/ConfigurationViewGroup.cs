@@ -58,14 +58,18 @@ namespace RICBox.Core
         }
 
         /// <summary>
-        /// Only the indexed field groups are disposed here. The SubGroups wrappers are left
-        /// untouched.
+        /// The indexed field groups and the subgroups are disposed with the group.
         /// </summary>
         protected override void OnDispose()
         {
             foreach (var indexedFieldGroup in IndexedFieldGroups.OfType<IDisposable>())
             {
                 indexedFieldGroup.Dispose();
+            }
+
+            foreach (var subGroup in SubGroups.OfType<IDisposable>())
+            {
+                subGroup.Dispose();
             }
 
             base.OnDispose();

@@ -97,7 +97,10 @@ namespace RICBox.Core
             Invoke(() =>
             {
                 foreach (var name in PythonObject)
+                {
                     names.Add(name.ToString());
+                    name.Dispose();
+                }
             });
 
             // Iterate each name and return it using this[], which calls the Python data field getter and potentially creates a DataField
@@ -137,7 +140,10 @@ namespace RICBox.Core
 
                 // If the data field has already been cached, return it
                 if (_dataFieldLives.ContainsKey(candidateName))
+                {
                     dataField = _dataFieldLives[candidateName];
+                    pyDataFieldLive.Dispose();
+                }
                 else // Not cached, create the appropriate data field
                 {
                     // Cached wrappers are never evicted until Dispose; FromPython throws for class

@@ -24,13 +24,15 @@ namespace RICBox.Core
         {
             Invoke(() =>
             {
-                foreach (var obj in PythonObject.InvokeMethod("items"))
+                using var items = PythonObject.InvokeMethod("items");
+                foreach (var obj in items)
                 {
                     using var tuple = PyTuple.AsTuple((PyObject)obj);
                     // Each child gets this composite as its parent, so the children share the
                     // parent's data fields, violations and diffs.
                     var device = new DeviceChild(tuple[1], this);
                     Devices[device.DeviceId] = device;
+                    obj.Dispose();
                 };
             });
         }

@@ -31,7 +31,7 @@ namespace RICBox.Core
                 {
                     AttachedI2cDevice attachedI2cDevice => attachedI2cDevice.ToPython(),
                     _ when attachedDevice != null => attachedDevice.ToPython(),
-                    _ => throw new InvalidOperationException("unhandled attached device type: " + attachedDevice.GetType().FullName)
+                    _ => throw new InvalidOperationException("unhandled attached device type: " + attachedDevice?.GetType().FullName)
                 };
 
                 // The cast assumes the concrete Device type; any other IDevice makes this null and
