@@ -9,7 +9,7 @@ namespace JaldeVia.Core.Extensions
             while (toCheck != typeof(object))
             {
                 var cur = toCheck.IsGenericType ? toCheck.GetGenericTypeDefinition() : toCheck;
-                if (baseType == cur || cur.IsAssignableFrom(baseType))
+                if (baseType == cur || baseType.IsAssignableFrom(cur))
                 {
                     return true;
                 }

@@ -29,11 +29,11 @@ namespace JaldeVia.Core.IO
 
             string outputPath = Path.Combine(outputDirectory, resourceName);
 
-            if (!File.Exists(outputPath))
+            if (!fileSystem.File.Exists(outputPath))
             {
                 using (var stream = GetEmbeddedResourceStream(resourceName, assembly))
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(outputPath));
+                    fileSystem.Directory.CreateDirectory(Path.GetDirectoryName(outputPath));
                     using (Stream outFile = fileSystem.FileStream.Create(outputPath, FileMode.Create, FileAccess.Write, FileShare.Read))
                     {
                         stream.CopyTo(outFile);

@@ -90,9 +90,9 @@ namespace JaldeVia.Core.Plugins
       var assemblyDir = _fileSystem.Path.GetDirectoryName(_assembly.Location);
       var dir = _fileSystem.Path.Combine(assemblyDir, diagramFolderName);
       var separator = _fileSystem.Path.DirectorySeparatorChar;
-      // Searches every subfolder under the folder next to the assembly; a missing folder makes
-      // EnumerateFiles throw.
-      var allDiagramFilenames = _fileSystem.Directory
+      // Searches every subfolder under the folder next to the assembly; a missing folder holds no
+      // diagram, so the lookup returns null.
+      var allDiagramFilenames = !_fileSystem.Directory.Exists(dir) ? Enumerable.Empty<string>() : _fileSystem.Directory
           .EnumerateFiles(dir, "*.xml", SearchOption.AllDirectories);
 
       // With neither part nor revision known, only the plain or "+any+any" file is accepted.

@@ -198,8 +198,8 @@ public class PythonInstallation : IPythonLocator
 
                     // The path is recorded as found before the architecture test, so a rejected
                     // entry still blocks later duplicates; tags without "-32" are kept only in an
-                    // X64 process.
-                    if (found.Add(pythonPath) && (!isDebug || abi == Architecture.X64))
+                    // X64 process, tags with it only in an X86 process.
+                    if (found.Add(pythonPath) && (isDebug ? abi == Architecture.X64 : abi == Architecture.X86))
                         yield return new PythonInstallation(pythonPath, path, version, abi);
                 }
             }

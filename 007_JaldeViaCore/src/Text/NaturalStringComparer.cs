@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Numerics;
 
 namespace JaldeVia.Core.Text
 {
@@ -64,9 +65,9 @@ namespace JaldeVia.Core.Text
         var result = 0;
         if (char.IsDigit(chunkA[0]) && char.IsDigit(chunkB[0]))
         {
-          // Digit runs longer than int allows throw OverflowException from int.Parse.
-          var aNumericChunk = int.Parse(chunkAStr);
-          var bNumericChunk = int.Parse(chunkBStr);
+          // BigInteger takes digit runs of any length, such as timestamps and long serial numbers.
+          var aNumericChunk = BigInteger.Parse(chunkAStr);
+          var bNumericChunk = BigInteger.Parse(chunkBStr);
           result = aNumericChunk.CompareTo(bNumericChunk);
         }
         else

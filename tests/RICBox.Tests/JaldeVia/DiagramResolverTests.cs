@@ -35,4 +35,12 @@ public class DiagramResolverTests
             Directory.Delete(dir, true);
         }
     }
+
+    [Fact]
+    public void FindDiagramXml_returns_null_without_the_diagram_folder()
+    {
+        var resolver = new DiagramResolver(typeof(DiagramResolverTests).Assembly);
+
+        Assert.Null(resolver.FindDiagramXml(new ProductPluginConfig("F", "P1", "B"), "main", "Diagrams-missing"));
+    }
 }

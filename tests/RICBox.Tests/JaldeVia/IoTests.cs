@@ -1,4 +1,5 @@
 using System.Formats.Tar;
+using System.IO.Abstractions;
 using System.IO.Compression;
 using JaldeVia.Core.IO;
 using JaldeVia.Core.Util;
@@ -8,6 +9,17 @@ namespace RICBox.Tests.JaldeViaCore;
 
 public class IoTests
 {
+    // A file system that already holds every file.
+    private class FullFileSystem : FileSystem
+    {
+        public override IFile File => new HeldFiles(this);
+
+        private class HeldFiles(IFileSystem fileSystem) : FileWrapper(fileSystem)
+        {
+            public override bool Exists(string? path) => true;
+        }
+    }
+
     [Fact]
     public void ExtractTarGz_unpacks_files_and_folders_into_a_new_folder()
     {
@@ -38,5 +50,15 @@ public class IoTests
         Assert.Equal("changed", File.ReadAllText(path));
         Assert.Equal("embedded sample\n", new StreamReader(EmbeddedResource.GetEmbeddedResourceStream("sample.txt", assembly)).ReadToEnd());
         Assert.Throws<FileNotFoundException>(() => EmbeddedResource.GetEmbeddedResourceStream("missing.txt", assembly));
+    }
+
+    [Fact]
+    public void ExtractEmbeddedResource_skips_a_file_the_given_file_system_holds()
+    {
+        using var temp = new TemporaryDirectory();
+
+        var path = EmbeddedResource.ExtractEmbeddedResource("sample.txt", typeof(IoTests).Assembly, temp.Directory, new FullFileSystem());
+
+        Assert.False(File.Exists(path));
     }
 }
