@@ -34,17 +34,20 @@ namespace JaldeVia.Core.Plugins
         {
           // There will often be one of these for each attempted load of a DLL
           // we're not intending to load.  This is okay.
+          loader.Dispose();
           return Enumerable.Empty<Type>();
         }
         catch (BadImageFormatException)
         {
           // Again, "okay" - this is usually DLLs not intended to be loaded
           // but getting caught in our search filters.  Ignore.
+          loader.Dispose();
           return Enumerable.Empty<Type>();
         }
         catch (Exception ex)
         {
           _logger.Error(ex);
+          loader.Dispose();
           return Enumerable.Empty<Type>();
         }
       }

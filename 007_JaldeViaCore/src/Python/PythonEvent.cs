@@ -82,7 +82,8 @@ public class PythonEvent<T> : IDisposable where T : PythonObjectContainer
     {
         GC.SuppressFinalize(this);
 
-        // Call once only: Unhook uses _callback and then sets it to null.
-        Unhook();
+        // Unhook uses _callback and then sets it to null, so a second call does nothing.
+        if (_callback is not null)
+            Unhook();
     }
 }

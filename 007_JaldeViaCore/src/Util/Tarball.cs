@@ -11,7 +11,7 @@ namespace JaldeVia.Core.Util
         {
             // FileMode.Open requires the file to exist; the streams are disposed in reverse order
             // when the method returns.
-            using var stream = new FileStream(filename, FileMode.Open);
+            using var stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
             using var gzip = new GZipInputStream(stream);
             using var tarArchive = TarArchive.CreateInputTarArchive(gzip, Encoding.UTF8);
 

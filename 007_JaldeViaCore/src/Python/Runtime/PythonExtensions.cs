@@ -73,13 +73,15 @@ namespace Python.Runtime
 
                 // format_tb returns a list, whose string form is "['...', '...']"; this strips the
                 // two leading and two trailing characters, joins the entries and unescapes the
-                // repr sequences. The length must be at least 4 or Substring throws, and that is
-                // caught below.
+                // repr sequences; escaped backslashes are held as NUL (repr writes no raw NUL) until
+                // last, so "\\n" stays a backslash and n. The length must be at least 4 or Substring
+                // throws, and that is caught below.
                 traceback = traceback.Substring(2, traceback.Length - 2 - 2).Replace("', '", string.Empty)
+                    .Replace(@"\\", "\0")
                     .Replace(@"\n", "\n")
                     .Replace("\\'", "\'")
                     .Replace("\\\"", "\"")
-                    .Replace(@"\\", "\\").Trim();
+                    .Replace("\0", "\\").Trim();
             }
             catch (Exception ex)
             {
