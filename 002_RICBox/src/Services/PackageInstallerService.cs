@@ -78,9 +78,9 @@ public class PackageInstallerService : IPackageInstallerService, IHandleEvent<Sh
 					await StartInstall(client, _restartRICBox);
 				}).GetAwaiter().GetResult();
 			}
-			catch (OperationCanceledException)
+			catch (Exception ex)
 			{
-				Logger.Error("Unable to start the updater");
+				Logger.Error(ex, "Unable to start the updater");
 			}
 		}
 	}
@@ -217,6 +217,7 @@ public class PackageInstallerService : IPackageInstallerService, IHandleEvent<Sh
 			var progress = new Progress<long>();
 			using var cts = new CancellationTokenSource();
 			var (packageStream, length) = await client.DownloadPackageWithLengthAsync(id, version, architecture, cts.Token);
+			using var downloadStream = packageStream;
 			// Keeps the wait at least one second so the progress dialog does not just flash for
 			// fast downloads; cancelling the dialog also cancels this delay.
 			var resetEvent = Task.Delay(1000, cts.Token);
@@ -309,7 +310,7 @@ public class PackageInstallerService : IPackageInstallerService, IHandleEvent<Sh
 		var message = string.IsNullOrWhiteSpace(package.ErrorMessage)
 			? string.Empty
 			: package.ErrorMessage[..Math.Min(package.ErrorMessage.Length, 80)];
-		if (message.Length == 80)
+		if (message.Length == 80 && package.ErrorMessage!.Length > 80)
 		{
 			message += "...";
 		}

@@ -153,7 +153,7 @@ public class ConfigurationManagerViewModel
     public void SetConfig(ConfigViewModel item)
     {
         // The change reaches the cards through the PropertyChanged handler, not directly.
-        CurrentConfig.SetAndLock(item.Config.Id);
+        CurrentConfig?.SetAndLock(item.Config.Id);
     }
 }
 

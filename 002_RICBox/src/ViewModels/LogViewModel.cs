@@ -44,7 +44,7 @@ namespace RICBox.ViewModels
             // the wrapped target is not a file target.
             string? logFilename = GetCurrentLogFilename();
 
-            if (logFilename != null)
+            if (!string.IsNullOrEmpty(logFilename))
             {
                 // Don't open the log file in Notepad or whatever, just the folder. The log file is locked from writing.
                 var fi = new System.IO.FileInfo(logFilename);
@@ -66,7 +66,7 @@ namespace RICBox.ViewModels
         public void DeleteCurrentLogFile()
         {
             string? logFilename = GetCurrentLogFilename();
-            if (logFilename != null)
+            if (!string.IsNullOrEmpty(logFilename))
             {
                 var fi = new System.IO.FileInfo(logFilename);
                 if (fi.Exists)

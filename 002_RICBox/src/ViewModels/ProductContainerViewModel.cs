@@ -384,6 +384,8 @@ namespace RICBox.ViewModels
                     // The filename is stored before the title refresh so the title bar shows the
                     // new file name.
                     Context.CurrentSettingsFilename = filename;
+                    // The container stays open, so changes to the loaded file are asked about again.
+                    _hasAskedToSaveDirtyConfig = false;
 
                     ProductHelpers.SetRICBoxTitleBar(Context, _eventAggregator);
                     Context.Refresh();

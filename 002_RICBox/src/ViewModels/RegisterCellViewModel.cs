@@ -49,7 +49,7 @@ namespace RICBox.ViewModels
             this.Context.Product.ReadRegister( this.Offset, this.MemoryName, this.DeviceId );
         }
 
-        public ProductPluginContext Context => this.Parent.As<IHaveProductContext>().Context;
+        public ProductPluginContext Context => this.Parent.As<IHaveProductContext>()?.Context;
 
         /// <summary>
         /// The cell's parent is a row, and the row's parent is the memory page. Either link may be

@@ -251,9 +251,9 @@ namespace RICBox.ViewModels
             {
                 var columnCount = this.ColumnHeaders.Count;
 
-                // Unlike GetRowCol, this division does not subtract RegisterOffset.
-                int rowIndex = (int)Math.Floor( (double)e.Offset / columnCount );
-                int gridColumnIndex = e.Offset - ( columnCount * rowIndex ) + i;
+                // Like GetRowCol, the offset is taken relative to RegisterOffset.
+                int rowIndex = (int)Math.Floor( (double)( e.Offset - this.RegisterOffset ) / columnCount );
+                int gridColumnIndex = e.Offset - this.RegisterOffset - ( columnCount * rowIndex ) + i;
 
                 // Offset could represent a column in a row further down the table, so we slide down the row.
                 while ( gridColumnIndex > this.Items[rowIndex].Items.Count - 1)

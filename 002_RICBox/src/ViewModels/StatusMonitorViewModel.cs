@@ -93,8 +93,7 @@ public class StatusMonitorViewModel : Screen,
         List<Frame> addedFrames = [];
         foreach (var (title, items) in frame.Frames)
         {
-            // Titles match ignoring case here, but the removal step below uses case-sensitive
-            // Contains, so a frame whose title differs only in case is updated and then removed.
+            // Titles match ignoring case here and in the removal step below.
             var existingFrame = Frames.FirstOrDefault(x => x.Title.Equals(title, StringComparison.OrdinalIgnoreCase));
             // Lazy query, enumerated once by the match loop and again by AddRange, so each pass
             // makes new pair objects; items under the "User Defined" title become
@@ -138,7 +137,7 @@ public class StatusMonitorViewModel : Screen,
         }
 
         // Deal with removing frames that no longer exist
-        HashSet<string> newTitles = [.. frame.Frames.Keys];
+        HashSet<string> newTitles = new(frame.Frames.Keys, StringComparer.OrdinalIgnoreCase);
         // A frame whose title is missing from the incoming frame is dropped; an empty incoming
         // frame clears everything.
         List<Frame> removedFrames = [.. Frames.Where(x => !newTitles.Contains(x.Title))];

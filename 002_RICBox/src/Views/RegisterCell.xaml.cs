@@ -18,8 +18,9 @@ public partial class RegisterCellView : UserControl, IHandleEvent<RegisterTableS
     public RegisterCellView(IEventAgg eventAggregator)
     {
         // Unsubscribing on unload keeps the aggregator from holding on to views that have left the
-        // visual tree.
+        // visual tree; loading again subscribes again.
         Unloaded += RegisterCellView_Unloaded;
+        Loaded += (s, e) => _eventAggregator.Subscribe(this);
 
         _eventAggregator = eventAggregator;
         _eventAggregator.Subscribe(this);

@@ -147,9 +147,11 @@ public class PackageViewModel : Screen, IDisposable
     {
         // Cancels any earlier fetch so that a slower, older response cannot overwrite the
         // selection made last.
-        _busyCts?.Cancel();
-        _busyCts?.Dispose();
-        _busyCts = new CancellationTokenSource();
+        // Each fetch keeps its own source, so a concurrent fetch cannot swap or dispose it midway.
+        var busyCts = new CancellationTokenSource();
+        var previousCts = Interlocked.Exchange(ref _busyCts, busyCts);
+        previousCts?.Cancel();
+        previousCts?.Dispose();
 
         try
         {
@@ -159,7 +161,7 @@ public class PackageViewModel : Screen, IDisposable
             // even when the fetch fails.
             Deactivated += OnDeactivatedHanlder;
 
-            var metadata = await client.GetMetadataAsync(Id, SelectedVersion, CurrentArchitecture, _busyCts.Token);
+            var metadata = await client.GetMetadataAsync(Id, SelectedVersion, CurrentArchitecture, busyCts.Token);
             if (metadata is not null)
             {
                 Title = metadata.Title ?? metadata.Id;
@@ -172,7 +174,7 @@ public class PackageViewModel : Screen, IDisposable
                 {
                     // Metadata is requested for CurrentArchitecture, but the readme is requested
                     // for the package's own Architecture. The two can differ.
-                    using var stream = await client.DownloadReadmeAsync(Id, SelectedVersion, Architecture, _busyCts.Token);
+                    using var stream = await client.DownloadReadmeAsync(Id, SelectedVersion, Architecture, busyCts.Token);
                     using var sr = new StreamReader(stream);
                     ReadmeMarkdown = await sr.ReadToEndAsync();
                 }

@@ -65,7 +65,8 @@ public class SearchPageViewModel : Conductor<PackageViewModel>.Collection.OneAct
     {
         base.OnInitialActivate();
 
-        IncludePrerelease = _ricboxSettings.SearchAndNotifyPrereleaseVersions;
+        // Set without the setter's search; the initial search below uses it.
+        SetAndNotify(ref _includePrerelease, _ricboxSettings.SearchAndNotifyPrereleaseVersions, nameof(IncludePrerelease));
 
         // A null package service yields an empty lookup, so no package is ever shown as installed
         // or as having a newer version.
@@ -184,8 +185,7 @@ public class SearchPageViewModel : Conductor<PackageViewModel>.Collection.OneAct
         get => _includePrerelease;
         set
         {
-            // Only a real change triggers a search; the first assignment in OnInitialActivate also
-            // triggers one, alongside the explicit initial search.
+            // Only a real change triggers a search; OnInitialActivate sets the field without one.
             if (SetAndNotify(ref _includePrerelease, value))
             {
                 SearchPackages().SafeFireAndForget();

@@ -325,7 +325,7 @@ public class UpdaterContainerViewModel(
         // the zip entry.
         rbspecStream.CopyTo(memStream);
 
-        // The stream position is at the end after CopyTo and is not rewound before ReadAsync.
+        // The stream position is at the end after CopyTo; ReadAsync rewinds it before reading.
         return await new RbspecSerializer().ReadAsync(memStream);
     }
 
@@ -442,7 +442,7 @@ public class UpdaterContainerViewModel(
 
         // Faults are observed below rather than thrown here; a failed lookup just drops that
         // plugin from the result.
-        await Task.WhenAll(tasks);
+        await Task.WhenAll(tasks).ContinueWith(_ => { });
 
         var incompatiblePlugins = tasks
             .Where(t => t.IsCompletedSuccessfully)
