@@ -365,9 +365,11 @@ public class RbpkgInstaller : IRbpkgInstaller
     private sealed class RbpacAssemblyLoadContext : AssemblyLoadContext
     {
         private readonly Dictionary<string, HashSet<string>> _fileToPaths;
+        private readonly string _contentsDirectory;
         
-        public RbpacAssemblyLoadContext(string packageOutputDirectory)
+        public RbpacAssemblyLoadContext(string packageOutputDirectory) : base(isCollectible: true)
         {
+            _contentsDirectory = Path.Combine(packageOutputDirectory, "contents");
             // create a dictionary of assembly file name to search, this way we can reduce the time it takes to find
             // the appropriate assembly
             var assemblyNames = Directory.GetFiles(Path.Combine(packageOutputDirectory, "contents"), "*.dll")
@@ -404,9 +406,11 @@ public class RbpkgInstaller : IRbpkgInstaller
                         try
                         {
                             Logger.Debug($"Loading assembly {path}");
-                            // Assembly.LoadFrom loads into the default context rather than this
-                            // collectible one.
-                            return Assembly.LoadFrom(path);
+                            // The package's own DLLs load into this context and are unloaded with it; the
+                            // runtime's, the updater's (Cake, RICBox.Updater.Common, RICBox.Core) and any the
+                            // updater has loaded already are shared through the default context.
+                            return path.StartsWith(_contentsDirectory) && !Default.Assemblies.Any(a => a.GetName().Name == assemblyName.Name)
+                                ? LoadFromAssemblyPath(path) : Assembly.LoadFrom(path);
                         }
                         catch (BadImageFormatException e)
                         {
