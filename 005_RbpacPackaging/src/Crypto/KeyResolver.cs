@@ -14,7 +14,8 @@ public class KeyResolver
     public KeyResolver() : this(new FileSystem()) { }
     
     /// <summary>
-    /// Precedence is the explicit key, then the key file, then RBPKG_PRIVATE_KEY.
+    /// Precedence is the explicit key, then the key file, then RBPKG_PRIVATE_KEY. A named key file that
+    /// cannot be read as a base64 key throws.
     /// </summary>
     public async Task<IPrivateKeyProvider> ResolvePrivateKeyProviderAsync(string? key, string? keyFilename)
     {
@@ -34,7 +35,7 @@ public class KeyResolver
             }
             catch (Exception)
             {
-                return new EnvironmentPrivateKeyProvider();
+                throw;
             }
         }
 
@@ -55,7 +56,7 @@ public class KeyResolver
                 var fileKey = await _fs.File.ReadAllTextAsync(keyFilename);
                 return new PublicKeyProvider(fileKey.Trim());
             } catch (Exception) {
-                return new EnvironmentPublicKeyProvider();
+                throw;
             }
         }
 

@@ -61,4 +61,16 @@ public class SigningTests : IDisposable
 
         Assert.Equal([path], await _signer.VerifyPackagesAsync([path], [publicKey]));
     }
+
+    [Fact]
+    public async Task KeyResolver_NamedKeyFileThatCannotBeRead_Throws()
+    {
+        var missing = Path.Combine(_dir, "missing.key");
+        var notBase64 = Path.Combine(_dir, "text.key");
+        await File.WriteAllTextAsync(notBase64, "not a key");
+        var resolver = new KeyResolver();
+
+        await Assert.ThrowsAsync<FileNotFoundException>(() => resolver.ResolvePrivateKeyProviderAsync(null, missing));
+        await Assert.ThrowsAsync<FormatException>(() => resolver.ResolvePublicKeyProviderAsync(null, notBase64));
+    }
 }
