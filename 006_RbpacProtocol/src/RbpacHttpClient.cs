@@ -51,6 +51,7 @@ internal class RbpacHttpClient
             // Non-success statuses never reach onResponse.
             if (!response.IsSuccessStatusCode)
             {
+                response.Dispose();
                 return new HttpErrorResult<T>(
                     $"The API request failed: {(int)response.StatusCode} ({response.StatusCode})",
                     response.StatusCode
