@@ -13,6 +13,11 @@ using Xunit;
 
 namespace RICBox.Tests.Updater;
 
+/// <summary>An install sets the process's working directory to its temp folder (Cake's), so installs run alone.</summary>
+[CollectionDefinition("Installing", DisableParallelization = true)]
+public class InstallingCollection;
+
+[Collection("Installing")]
 public class RbpkgInstallerTests : UpdaterTestData
 {
     [Theory]
