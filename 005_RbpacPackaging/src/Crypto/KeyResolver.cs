@@ -26,17 +26,10 @@ public class KeyResolver
         
         if (!string.IsNullOrWhiteSpace(keyFilename))
         {
-            try
-            {
-                var fileKey = await _fs.File.ReadAllTextAsync(keyFilename);
-                // Trim drops surrounding whitespace such as a trailing newline, which would break
-                // base64 decoding.
-                return new PrivateKeyProvider(fileKey.Trim());
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            var fileKey = await _fs.File.ReadAllTextAsync(keyFilename);
+            // Trim drops surrounding whitespace such as a trailing newline, which would break
+            // base64 decoding.
+            return new PrivateKeyProvider(fileKey.Trim());
         }
 
         return new EnvironmentPrivateKeyProvider();
@@ -52,12 +45,8 @@ public class KeyResolver
         }
         
         if (!string.IsNullOrWhiteSpace(keyFilename)) {
-            try {
-                var fileKey = await _fs.File.ReadAllTextAsync(keyFilename);
-                return new PublicKeyProvider(fileKey.Trim());
-            } catch (Exception) {
-                throw;
-            }
+            var fileKey = await _fs.File.ReadAllTextAsync(keyFilename);
+            return new PublicKeyProvider(fileKey.Trim());
         }
 
         return new EnvironmentPublicKeyProvider();
