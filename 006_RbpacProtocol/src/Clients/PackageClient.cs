@@ -72,11 +72,11 @@ internal class PackageClient : IPackageClient
         var req = new HttpRequestMessage(HttpMethod.Get, uri);
         // ResponseHeadersRead lets the caller stream large packages without buffering them in
         // memory.
-        var result = await _rbpacHttpClient.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, async result =>
+        var result = await _rbpacHttpClient.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, async response =>
         {
             // A missing Content-Length header is reported as 0, not as an unknown length.
-            var contentLength = result.Content.Headers.ContentLength ?? 0;
-            var stream = await result.Content.ReadAsStreamAsync();
+            var contentLength = response.Content.Headers.ContentLength ?? 0;
+            var stream = await response.Content.ReadAsStreamAsync();
             Result<Stream> streamResult = stream == null ? new ErrorResult<Stream>("Content stream is null") : new DownloadResult<Stream>(stream, contentLength);
             return streamResult;
         }, token);
