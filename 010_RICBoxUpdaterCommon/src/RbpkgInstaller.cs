@@ -209,7 +209,8 @@ public class RbpkgInstaller : IRbpkgInstaller
         else
         {
             // Fallback used when no running instance was seen: read the install location from the
-            // per-user uninstall entry. If that entry lacks InstallLocation, the cast throws.
+            // per-user uninstall entry. If that entry lacks InstallLocation, the path is a bare
+            // RICBox.exe, looked up in the working directory.
             using var installedAppsKey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall");
             string[]? uninstallKeyNames = installedAppsKey?.GetSubKeyNames();
             if (uninstallKeyNames != null && uninstallKeyNames.Contains("{3A9ADB66-0EC2-4413-B5AE-AB805BA75878}_is1"))
@@ -439,7 +440,7 @@ public class RbpkgInstaller : IRbpkgInstaller
                 Logger.Debug($"Cannot find assembly {assemblyName}");
             }
 
-            // leave unknown assemblies unresolved so we can listen to AppDomain.ResolvingAssembly
+            // leave unknown assemblies unresolved so we can listen to AppDomain.AssemblyResolve
             Logger.Debug($"Unable to find and load {assemblyName}");
             // Returning null hands resolution back to the default context and its Resolving
             // events.
