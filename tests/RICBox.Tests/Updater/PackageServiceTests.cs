@@ -1,5 +1,6 @@
 using System.IO.Abstractions;
 using Rbpac.Packaging;
+using RICBox.Updater.Common;
 using RICBox.Updater.Common.Database;
 using RICBox.Updater.Common.Database.Entities;
 using RICBox.Updater.Common.Services;
@@ -69,7 +70,7 @@ public class PackageServiceTests : UpdaterTestData
         if (state == PackageState.Pending)
             _service.CompleteInstall("tools", Architecture.x64);
         else
-            _service.SetError("tools", Architecture.x64, "failed", 40);
+            _service.SetError("tools", Architecture.x64, "failed", (int)RbpkgInstaller.ExitCode.InstallFailed);
 
         await Assert.ThrowsAsync<InvalidOperationException>(() => _service.QueuePackageAsync(path));
     }
@@ -97,7 +98,7 @@ public class PackageServiceTests : UpdaterTestData
     {
         await _service.QueuePackageAsync(await PackAsync("tools"));
         await _service.QueuePackageAsync(await PackAsync("product"));
-        _service.SetError("tools", Architecture.x64, "failed", 40);
+        _service.SetError("tools", Architecture.x64, "failed", (int)RbpkgInstaller.ExitCode.InstallFailed);
 
         Assert.Equal(1, _service.PurgeErrorPackages());
         Assert.Equal("product", Assert.Single(_db.Packages).Id);
