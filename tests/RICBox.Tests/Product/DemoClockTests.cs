@@ -35,7 +35,7 @@ public class DemoClockTests
         Assert.Equal("democlock 1.1.0", ((DriverInfo)clock.Plugin.Get("DriverInfo")!).DriverVersion);
         var overview = Assert.IsAssignableFrom<IList<OverviewItemVM>>(clock.Plugin.Get("ProductOverview"));
         Assert.Contains(overview, o => o.Category == "Output" && o.Items.Any(i => i.Name == "Frequency" && i.Value == "25 MHz"));
-        Assert.Contains($"Total: 2.45 mW", (string)clock.Plugin.Get("ProductPowerEstimateReport")!);
+        Assert.Contains("Total: 2.45 mW", (string)clock.Plugin.Get("ProductPowerEstimateReport")!);
         Assert.StartsWith("https://", Assert.IsAssignableFrom<IDictionary<string, string>>(clock.Plugin.Get("ProductReference"))["DC100 datasheet"]);
         Assert.Contains("XtraSerializer", (string)clock.Plugin.Get("DiagramXml")!);
 
