@@ -15,7 +15,7 @@ namespace JaldeVia.Core.IO
                 new VersionConverter(),
             };
 
-            var size = new JsonSerializerSettings
+            return new JsonSerializerSettings
             {
                 NullValueHandling = NullValueHandling.Ignore,
                 MissingMemberHandling = MissingMemberHandling.Ignore,
@@ -26,8 +26,6 @@ namespace JaldeVia.Core.IO
                 TypeNameHandling = TypeNameHandling.Auto,
                 Converters = converters
             };
-
-            return size;
         }
     }
 }

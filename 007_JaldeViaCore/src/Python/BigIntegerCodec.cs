@@ -27,7 +27,7 @@ namespace JaldeVia.Core.Python
 
             if (value.GetType() == typeof(BigInteger))
             {
-                var bt = PyEnvironment.Current.Invoke(scope =>
+                return PyEnvironment.Current.Invoke(scope =>
                 {
                     // ToByteArray gives little-endian two's complement, which matches
                     // int.from_bytes with 'little'.
@@ -45,14 +45,13 @@ namespace JaldeVia.Core.Python
                     }
 
                 });
-                return bt;
             }
             else
             {
 
                 // Any value that is not a single BigInteger is treated as a BigInteger array, the
                 // only other type CanEncode accepts.
-                var bts = PyEnvironment.Current.Invoke(scope =>
+                return PyEnvironment.Current.Invoke(scope =>
                 {
                     var listOfbigIntBytes = ((BigInteger[]) value).Select(x => x.ToByteArray()).ToList();
                     var listOfSigned = listOfbigIntBytes.Select(x => x.IsNegativeTwosComplement()).ToList();
@@ -67,7 +66,6 @@ namespace JaldeVia.Core.Python
                     }
 
                 });
-                return bts;
             }
         }
 
