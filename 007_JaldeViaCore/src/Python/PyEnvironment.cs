@@ -538,10 +538,10 @@ multiprocessing.set_executable(pythonw_exe)
             return;
         }
 
-        var pattern = System.IO.Path.GetFileNameWithoutExtension(tarballPath);
+        var tarballName = System.IO.Path.GetFileNameWithoutExtension(tarballPath);
         // E.g. "mypkg-1.2.0-<platform>.tar.gz": the name without extension ends in ".tar", which
         // is cut, and field 1 is "1.2.0".
-        var strVersion = pattern[..^".tar".Length].Split("-")[1];
+        var strVersion = tarballName[..^".tar".Length].Split("-")[1];
 
         // HACK: the github version says version 22 is a candidate
         // in that case ignore but at least 21.3

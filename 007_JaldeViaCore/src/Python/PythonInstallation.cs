@@ -164,7 +164,7 @@ public class PythonInstallation : IPythonLocator
             {
                 // Stays true when the tag parses as a plain version; set false only for tags that
                 // parse after "-32" is removed.
-                var isDebug = true;
+                var is64Bit = true;
 
                 using (var installPathKey = pythonKeys.OpenSubKey(versionTag + @"\InstallPath"))
                 {
@@ -187,7 +187,7 @@ public class PythonInstallation : IPythonLocator
                         // anything still unparsable is skipped.
                         if (!Version.TryParse(versionTag.Replace("-32", string.Empty), out version))
                             continue;
-                        isDebug = false;
+                        is64Bit = false;
                     }
 
                     var pythonDll = GetPythonDllFilename(path, version);
@@ -199,7 +199,7 @@ public class PythonInstallation : IPythonLocator
                     // The path is recorded as found before the architecture test, so a rejected
                     // entry still blocks later duplicates; tags without "-32" are kept only in an
                     // X64 process, tags with it only in an X86 process.
-                    if (found.Add(pythonPath) && (isDebug ? abi == Architecture.X64 : abi == Architecture.X86))
+                    if (found.Add(pythonPath) && (is64Bit ? abi == Architecture.X64 : abi == Architecture.X86))
                         yield return new PythonInstallation(pythonPath, path, version, abi);
                 }
             }
