@@ -10,7 +10,7 @@ namespace JaldeVia.Core.Extensions
         public static Delegate CreateDelegate(this MethodInfo methodInfo, object target)
         {
             Func<Type[], Type> getType;
-            var isAction = methodInfo.ReturnType.Equals((typeof(void)));
+            var isAction = methodInfo.ReturnType.Equals(typeof(void));
             var types = methodInfo.GetParameters().Select(p => p.ParameterType);
 
             if (isAction)

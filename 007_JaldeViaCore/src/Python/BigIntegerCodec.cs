@@ -139,7 +139,7 @@ signBit = as_int < 0";
                 var bi = new BigInteger(bigIntBytes);
                 // Adds 2^(8n-2) twice, which is 2^(8n-1) for n bytes, and negates the difference.
                 // For example, the byte 0xFF read as 255 becomes -(128-255) = 127.
-                if(signBit == 1 && bi.Sign != -1) bi = -BigInteger.Add(BigInteger.Add(BigInteger.Pow(2, bigIntBytes.Length * 8 - 2), BigInteger.Pow(2, bigIntBytes.Length * 8 - 2)), BigInteger.Negate(bi));;
+                if(signBit == 1 && bi.Sign != -1) bi = -BigInteger.Add(BigInteger.Add(BigInteger.Pow(2, bigIntBytes.Length * 8 - 2), BigInteger.Pow(2, bigIntBytes.Length * 8 - 2)), BigInteger.Negate(bi));
                 return bi;
 
             });
