@@ -112,10 +112,9 @@ namespace RICBox.UI.WPF.Core.Services
         }
 
         /// <summary>
-        /// Despite its name, this method runs synchronously. Blank names, missing files and parse
-        /// errors all surface as exceptions, never as null.
+        /// Blank names, missing files and parse errors all surface as exceptions, never as null.
         /// </summary>
-        private SettingsFile ParseSettingsFileAsync(string filename)
+        private SettingsFile ParseSettingsFile(string filename)
         {
             if(string.IsNullOrWhiteSpace(filename))
             {
@@ -278,14 +277,14 @@ namespace RICBox.UI.WPF.Core.Services
         public ProductPluginContext LoadProductPluginFromSettings(string settingsFilename)
         {
             // The file is parsed here and parsed again in the overload, so it is read twice.
-            var filedata = ParseSettingsFileAsync(settingsFilename);
+            var filedata = ParseSettingsFile(settingsFilename);
 
             return LoadProductPluginFromSettings(settingsFilename, filedata.Header.PartNumber, filedata.Header.HardwareRevision);
         }
 
         public ProductPluginContext LoadProductPluginFromSettings(string settingsFilename, string partNumberOverride, string hardwareRevisionOverride)
         {
-            var filedata = ParseSettingsFileAsync(settingsFilename);
+            var filedata = ParseSettingsFile(settingsFilename);
 
             // The family always comes from the file; only the part number and revision can be
             // overridden.
@@ -395,7 +394,7 @@ namespace RICBox.UI.WPF.Core.Services
         {
             ArgumentNullException.ThrowIfNull(ctx, nameof(ctx));
 
-            var fileData = ParseSettingsFileAsync(filename);
+            var fileData = ParseSettingsFile(filename);
 
             if (ctx.Config != null &&
                    (fileData.Header.ProductFamily?.Equals(ctx.Config.ProductFamily, StringComparison.OrdinalIgnoreCase) ?? false) &&
