@@ -196,10 +196,9 @@ public abstract class WizardConductor<TContext> : Conductor<IScreen>.StackNaviga
 	{ 
 		get 
 		{
-			var lastScreenName = Screens.FirstOrDefault()?.DisplayName;
-			// Despite the variable name, compares against the first screen: Previous is disabled
-			// on it.
-			return CurrentScreenName != lastScreenName;
+			var firstScreenName = Screens.FirstOrDefault()?.DisplayName;
+			// Compares against the first screen so Previous is disabled there.
+			return CurrentScreenName != firstScreenName;
 		} 
 	}
 	public virtual bool CanNextScreen 
@@ -207,8 +206,8 @@ public abstract class WizardConductor<TContext> : Conductor<IScreen>.StackNaviga
 		get 
 		{
 			// Compares against the last screen so Next is disabled there.
-			var nextScreenName = Screens.LastOrDefault()?.DisplayName;
-			return CurrentScreenName != nextScreenName;
+			var lastScreenName = Screens.LastOrDefault()?.DisplayName;
+			return CurrentScreenName != lastScreenName;
 		} 
 	}
 	#endregion
