@@ -254,8 +254,7 @@ namespace RICBox.UI.WPF.Core.Services
                     _pluginManager.StopPlugin(instance);
                 }
 
-                // The original error is kept as the inner exception, so the wrapped error at line
-                // 273 can still be inspected.
+                // The original error is kept as the inner exception, so it can still be inspected.
                 throw new PluginLoadException(message, ex);
             }
             finally
