@@ -364,7 +364,7 @@ namespace RICBox.Core
             {
                 // Each item is a (value, display) pair; the value is converted with the field's
                 // DataType.
-                using var tuple = PyTuple.AsTuple((PyObject)obj);
+                using var tuple = PyTuple.AsTuple(obj);
                 optionsList.Add(new DataFieldOption()
                 {
                     Value = ConvertFromDataFieldDataType(tuple[0], DataType),

@@ -27,7 +27,7 @@ namespace RICBox.Core
                 using var items = PythonObject.InvokeMethod("items");
                 foreach (var obj in items)
                 {
-                    using var tuple = PyTuple.AsTuple((PyObject)obj);
+                    using var tuple = PyTuple.AsTuple(obj);
                     // Each child gets this composite as its parent, so the children share the
                     // parent's data fields, violations and diffs.
                     var device = new DeviceChild(tuple[1], this);
