@@ -177,8 +177,7 @@ namespace RICBox.Core
                 throw new InvalidOperationException("ConvertFromPythonType function requires Python");
 
             using var pyobj = datafield.GetAttr(attribute);
-            object? result = ConvertFromDataFieldDataType(pyobj, dataType);
-            return result;
+            return ConvertFromDataFieldDataType(pyobj, dataType);
         }
 
         internal static object? ConvertFromDataFieldDataType(PyObject pyObject, DataFieldValueType dataType)
