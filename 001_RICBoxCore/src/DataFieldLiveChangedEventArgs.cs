@@ -3,7 +3,7 @@ using JaldeVia.Core.Interfaces;
 namespace RICBox.Core
 {
     /// <summary>
-    /// Event Args for the <see cref="DataFieldLiveWrapper.LiveChanged"/> event.
+    /// Event Args for the <see cref="IDataFieldLiveMap.ValueChanged"/> event.
     /// </summary>
     public class DataFieldLiveChangedEventArgs : EventArgs
     {

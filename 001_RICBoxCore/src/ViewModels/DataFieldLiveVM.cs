@@ -8,7 +8,7 @@ using JaldeVia.UI.Core;
 namespace RICBox.Core.ViewModels
 {
     /// <summary>
-    /// Defines the live data field view model. Wraps <see cref="JaldeVia.Core.IDataFieldLive"/> to enable ui-thread dispatch.
+    /// Defines the live data field view model. Wraps <see cref="IDataFieldLive"/> to enable ui-thread dispatch.
     /// </summary>
     [DebuggerDisplay("{CanonicalName}")]
     public abstract class DataFieldLiveVM : ViewModelBase, IDataFieldLiveVM
