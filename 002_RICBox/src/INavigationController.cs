@@ -53,7 +53,7 @@ public interface INavigationController
 /// </summary>
 public interface INavigationControllerDelegate
 {
-  void NagivateTo(IScreen screen);
+  void NavigateTo(IScreen screen);
   /// <summary> Show the busy overlay using the default message </summary>
   void ShowBusyOverlay();
   /// <summary> Hide the busy overlay </summary>

@@ -101,12 +101,12 @@ namespace RICBox
         {
             // Each navigation asks the factory for a new view model, so a screen never keeps state
             // from an earlier visit.
-            this.Delegate?.NagivateTo(_homeFunc());
+            this.Delegate?.NavigateTo(_homeFunc());
         }
         
         public void NavigateToProductSelection()
         {
-            this.Delegate?.NagivateTo(_productSelectionFunc());
+            this.Delegate?.NavigateTo(_productSelectionFunc());
         }
 
         public void NavigateToOpenProject(string filename = null)
@@ -114,7 +114,7 @@ namespace RICBox
             var vm = _openProjectFunc();
             // A null filename is passed through as is, leaving the selection empty.
             vm.SelectedFilename = filename;
-            this.Delegate?.NagivateTo(vm);
+            this.Delegate?.NavigateTo(vm);
         }
         
         public void NavigateToProductContainer(ProductPluginContext ctx)
@@ -126,7 +126,7 @@ namespace RICBox
             // already sees it when activated.
             ctx.ConfigurationExists = true;
 
-            this.Delegate?.NagivateTo(vm);
+            this.Delegate?.NavigateTo(vm);
         }
 
         private void NavigateToWizardImpl(ProductPluginContext ctx)
@@ -134,7 +134,7 @@ namespace RICBox
             var vm = _wizardFunc();
             vm.Context = ctx;
 
-            this.Delegate?.NagivateTo(vm);
+            this.Delegate?.NavigateTo(vm);
         }
 
         public void NavigateToWizard(ProductPluginContext ctx)
@@ -158,7 +158,7 @@ namespace RICBox
             var vm = _toolContainerFunc();
             vm.Context = ctx;
 
-            this.Delegate?.NagivateTo(vm);
+            this.Delegate?.NavigateTo(vm);
         }
 
         public void OpenAboutDialog()

@@ -80,17 +80,17 @@ public class ConfigurationViewModel
         {
             foreach (var composite in configurationView.Composites)
             {
-                var composiateVM = _compositeTabFunc();
-                composiateVM.Context = Context;
-                composiateVM.DisplayName = composite.Name;
+                var compositeVM = _compositeTabFunc();
+                compositeVM.Context = Context;
+                compositeVM.DisplayName = composite.Name;
 
                 foreach (var group in composite.Groups)
                 {
                     var groupVM = CreateGroupTab(group);
-                    composiateVM.Items.Add(groupVM);
+                    compositeVM.Items.Add(groupVM);
                 }
 
-                Items.Add(composiateVM);
+                Items.Add(compositeVM);
             }
 
             foreach (var group in configurationView.Groups)

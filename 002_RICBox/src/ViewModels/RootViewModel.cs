@@ -59,7 +59,7 @@ public class RootViewModel : Conductor<IScreen>,
     public void HideBusyOverlay() => ShowProgressScreen = false;
 
     /// <inheritdoc/>
-    public void NagivateTo(IScreen screen)
+    public void NavigateTo(IScreen screen)
     {
         ActivateItem(screen);
         // The overlay is hidden only after the new screen is active, so the old screen is never

@@ -23,7 +23,7 @@ public class WizardViewModel : Conductor<IScreen>,
     private readonly IIODialogService _ioDialogService;
     private readonly IPluginService _pluginService;
 
-    protected internal bool IsNavigatingtoProductContainer { get; set; }
+    protected internal bool IsNavigatingToProductContainer { get; set; }
 
     public WizardViewModel(IEventAgg eventAggregator, INavigationController navigationController, 
         IMessageBoxService messageBoxService, IIODialogService ioDialogService, IPluginService pluginService,
@@ -57,7 +57,7 @@ public class WizardViewModel : Conductor<IScreen>,
         base.OnDeactivate();
         _eventAggregator.Unsubscribe(this);
         // Reset so a later close not caused by this navigation asks to save again.
-        IsNavigatingtoProductContainer = false;
+        IsNavigatingToProductContainer = false;
     }
 
     /// <inheritdoc/>
@@ -65,7 +65,7 @@ public class WizardViewModel : Conductor<IScreen>,
     {
         // An existing configuration prompts to save on close, except when leaving for the product
         // container, which keeps the same product open.
-        if (Context.ConfigurationExists && !IsNavigatingtoProductContainer)
+        if (Context.ConfigurationExists && !IsNavigatingToProductContainer)
         {
             return AskToSaveIfProductIsDirty();
         }
@@ -99,7 +99,7 @@ public class WizardViewModel : Conductor<IScreen>,
         {
             // Set before navigating, so the CanCloseAsync run by that navigation skips the save
             // prompt.
-            IsNavigatingtoProductContainer = true;
+            IsNavigatingToProductContainer = true;
             _navigationController.NavigateToProductContainer(Context);
         }
         else if (_messageBoxService.ShowQuestion(
@@ -114,7 +114,7 @@ public class WizardViewModel : Conductor<IScreen>,
     /// <inheritdoc/>
     public void Handle(WizardFinished e)
     {
-        IsNavigatingtoProductContainer = true;
+        IsNavigatingToProductContainer = true;
         _navigationController.NavigateToProductContainer(Context);
     }
 

@@ -115,10 +115,10 @@ public class PackageViewModel : Screen, IDisposable
     /// Cancels a fetch that is still in flight when the screen is deactivated, then unsubscribes
     /// itself so that it fires only once per fetch.
     /// </summary>
-    private void OnDeactivatedHanlder(object sender, DeactivationEventArgs e)
+    private void OnDeactivatedHandler(object sender, DeactivationEventArgs e)
     {
         _busyCts?.Cancel();
-        Deactivated -= OnDeactivatedHanlder;
+        Deactivated -= OnDeactivatedHandler;
     }
 
     internal void RefreshMetadata()
@@ -159,7 +159,7 @@ public class PackageViewModel : Screen, IDisposable
 
             // Subscribed for the duration of this fetch only. The finally block removes it again
             // even when the fetch fails.
-            Deactivated += OnDeactivatedHanlder;
+            Deactivated += OnDeactivatedHandler;
 
             var metadata = await client.GetMetadataAsync(Id, SelectedVersion, CurrentArchitecture, busyCts.Token);
             if (metadata is not null)
@@ -193,7 +193,7 @@ public class PackageViewModel : Screen, IDisposable
         }
         finally
         {
-            Deactivated -= OnDeactivatedHanlder;
+            Deactivated -= OnDeactivatedHandler;
         }
     }
 
