@@ -28,9 +28,9 @@ namespace RICBox
         private readonly ISingletonWindowManager<ConfigureConnectionViewModel> _configureConnectionWindowManager;
         private readonly ISingletonWindowManager<ImportProductKeyViewModel> _importProductKeyWindowManager;
         private readonly ISingletonWindowManager<ConfigurationManagerViewModel> _configManagerWindowManager;
-        private readonly ISingletonWindowManager<UpdaterContainerViewModel> _updaterContainerViewModel;
-        private readonly ISingletonWindowManager<UpdaterSettingsViewModel> _updaterSettingsViewModel;
-        private readonly ISingletonWindowManager<DownloadProgressViewModel> _downloadProgressViewModel;
+        private readonly ISingletonWindowManager<UpdaterContainerViewModel> _updaterContainerWindowManager;
+        private readonly ISingletonWindowManager<UpdaterSettingsViewModel> _updaterSettingsWindowManager;
+        private readonly ISingletonWindowManager<DownloadProgressViewModel> _downloadProgressWindowManager;
         private readonly ISingletonWindowManager<ExportWriteAllViewModel> _exportWriteAllWindowManager;
         /// <summary>
         /// Set by the host screen; while it is null, navigation and the busy overlay do nothing,
@@ -50,11 +50,11 @@ namespace RICBox
                                     ISingletonWindowManager<CliViewModel> cliWindowManager,
                                     ISingletonWindowManager<StatusMonitorViewModel> statusMonitorWindowManager,
                                     ISingletonWindowManager<ConfigureConnectionViewModel> configureConnectionWindowManager,
-                                    ISingletonWindowManager<ImportProductKeyViewModel> importProductGuidWindowManager,
+                                    ISingletonWindowManager<ImportProductKeyViewModel> importProductKeyWindowManager,
                                     ISingletonWindowManager<ConfigurationManagerViewModel> configManagerWindowManager,
-                                    ISingletonWindowManager<UpdaterContainerViewModel> updaterContainerViewModel,
-                                    ISingletonWindowManager<UpdaterSettingsViewModel> updaterSettingsViewModel,
-                                    ISingletonWindowManager<DownloadProgressViewModel> downloadProgressViewModel,
+                                    ISingletonWindowManager<UpdaterContainerViewModel> updaterContainerWindowManager,
+                                    ISingletonWindowManager<UpdaterSettingsViewModel> updaterSettingsWindowManager,
+                                    ISingletonWindowManager<DownloadProgressViewModel> downloadProgressWindowManager,
                                     ISingletonWindowManager<ExportWriteAllViewModel> exportWriteAllWindowManager)
         {
             // Every dependency is checked here, so a missing registration fails at construction
@@ -73,16 +73,16 @@ namespace RICBox
                                           throw new ArgumentNullException(nameof(statusMonitorWindowManager));
             _configureConnectionWindowManager = configureConnectionWindowManager ??
                                                 throw new ArgumentNullException(nameof(configureConnectionWindowManager));
-            _importProductKeyWindowManager = importProductGuidWindowManager ??
-                                              throw new ArgumentNullException(nameof(importProductGuidWindowManager));
+            _importProductKeyWindowManager = importProductKeyWindowManager ??
+                                              throw new ArgumentNullException(nameof(importProductKeyWindowManager));
             _configManagerWindowManager = configManagerWindowManager ??
                                            throw new ArgumentNullException(nameof(configManagerWindowManager));
-            _updaterContainerViewModel = updaterContainerViewModel ??
-                                          throw new ArgumentNullException(nameof(updaterContainerViewModel));
-            _updaterSettingsViewModel = updaterSettingsViewModel ??
-                                         throw new ArgumentNullException(nameof(updaterSettingsViewModel));
-            _downloadProgressViewModel = downloadProgressViewModel ??
-                                          throw new ArgumentNullException(nameof(downloadProgressViewModel));
+            _updaterContainerWindowManager = updaterContainerWindowManager ??
+                                              throw new ArgumentNullException(nameof(updaterContainerWindowManager));
+            _updaterSettingsWindowManager = updaterSettingsWindowManager ??
+                                             throw new ArgumentNullException(nameof(updaterSettingsWindowManager));
+            _downloadProgressWindowManager = downloadProgressWindowManager ??
+                                              throw new ArgumentNullException(nameof(downloadProgressWindowManager));
             _exportWriteAllWindowManager = exportWriteAllWindowManager ??
                                             throw new ArgumentNullException(nameof(exportWriteAllWindowManager));
         }
@@ -212,13 +212,13 @@ namespace RICBox
         {
             // A null query overwrites any query left from the previous call, so an old search is
             // not repeated.
-            _updaterContainerViewModel.ViewModel.SearchQueryOnActivation = searchQuery;
-            _updaterContainerViewModel.ShowDialog();
+            _updaterContainerWindowManager.ViewModel.SearchQueryOnActivation = searchQuery;
+            _updaterContainerWindowManager.ShowDialog();
         }
 
         public void OpenUpdaterSettingsDialog()
         {
-            _updaterSettingsViewModel.ShowDialog();
+            _updaterSettingsWindowManager.ShowDialog();
         }
 
         /// <summary>
@@ -231,14 +231,14 @@ namespace RICBox
         {
             // Progress<T> raises ProgressChanged on the context it was created on, so the progress
             // value is set from there.
-            void Handler(object sender, long value) => _downloadProgressViewModel.ViewModel.Progress = value;
+            void Handler(object sender, long value) => _downloadProgressWindowManager.ViewModel.Progress = value;
             try
             {
                 progress.ProgressChanged += Handler;
-                _downloadProgressViewModel.ViewModel.CancelCallback = onCancel;
-                _downloadProgressViewModel.ViewModel.Message = message ?? "Downloading...";
-                _downloadProgressViewModel.ViewModel.Denominator = denominator;
-                _downloadProgressViewModel.ShowDialog();
+                _downloadProgressWindowManager.ViewModel.CancelCallback = onCancel;
+                _downloadProgressWindowManager.ViewModel.Message = message ?? "Downloading...";
+                _downloadProgressWindowManager.ViewModel.Denominator = denominator;
+                _downloadProgressWindowManager.ShowDialog();
             }
             finally
             {

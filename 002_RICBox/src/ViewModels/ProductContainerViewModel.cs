@@ -281,9 +281,9 @@ namespace RICBox.ViewModels
 
             // Plugins supply extra menus through the "RICBoxMenuItems" host entry; any other type
             // stored there is ignored.
-            if (Context.HostConfiguration.Extra.TryGetValue("RICBoxMenuItems", out var extra1))
+            if (Context.HostConfiguration.Extra.TryGetValue("RICBoxMenuItems", out var extra))
             {
-                if (extra1 is List<RICBoxMenuItem> items)
+                if (extra is List<RICBoxMenuItem> items)
                 {
                     if (View is ProductContainerView productContainerView)
                     {

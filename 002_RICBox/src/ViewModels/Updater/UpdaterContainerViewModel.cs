@@ -208,9 +208,9 @@ public class UpdaterContainerViewModel(
         {
             IsBusy = true;
 
-            // The name is misleading: true means continue and false means the user declined.
-            var isCancelled = await CheckForInstalledPluginsThatBecomeIncompatible(package.Id, package.Version);
-            if (!isCancelled)
+            // True means continue and false means the user declined.
+            var shouldContinue = await CheckForInstalledPluginsThatBecomeIncompatible(package.Id, package.Version);
+            if (!shouldContinue)
             {
                 return;
             }
