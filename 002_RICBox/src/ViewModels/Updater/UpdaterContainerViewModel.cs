@@ -121,17 +121,15 @@ public class UpdaterContainerViewModel(
         var ricBoxRbspec = await TryGetRICBoxRbspec(packagePaths);
         if (ricBoxRbspec != null)
         {
-            var becomingIncompatibleFunc = CheckForInstalledPluginsThatBecomeIncompatible(ricBoxRbspec.Metadata.Id,
-                ricBoxRbspec.Metadata.Version);
             // A false result means the user declined, so nothing is checked or queued.
-            if (!await becomingIncompatibleFunc)
+            if (!await CheckForInstalledPluginsThatBecomeIncompatible(ricBoxRbspec.Metadata.Id,
+                ricBoxRbspec.Metadata.Version))
             {
                 return;
             }
         }
 
-        var incompatiblePackagesFunc = CheckIfPackagesAreCompatibleWithRICBox(packagePaths);
-        var incompatiblePackages = await incompatiblePackagesFunc;
+        var incompatiblePackages = await CheckIfPackagesAreCompatibleWithRICBox(packagePaths);
 
         // One incompatible file blocks the whole selection; none of the files are queued.
         if (incompatiblePackages.Count > 0)
