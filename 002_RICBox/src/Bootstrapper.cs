@@ -271,7 +271,7 @@ public class Bootstrapper : RICBoxBootstrapper<RootViewModel>,
     }
 
     /// <summary>
-    /// Preloads the diagram XAML resources to reduce first-render time for the Xtraa diagram control.
+    /// Preloads the diagram XAML resources to reduce first-render time for the DevExpress diagram control.
     /// </summary>
     private void PreloadDiagramResources()
     {
